@@ -11,7 +11,7 @@ using System.ServiceModel;
 using Xamarin.Android;
 using Android.Webkit;
 using Android.Support.V7.App;
-using sabre_ws;
+using ixraLix.sabre_ws;
 
 
 

@@ -14,7 +14,6 @@ using Android.Views;
 using Android.Views.Animations;
 using Android.Widget;
 using Android.Support.V4.App;
-using System.Json;
 using System.Timers;
 using Android.Webkit;
 using Android.Locations;
@@ -204,7 +203,7 @@ namespace ixraLix
 				}
 
 
-				if (act_dashboard.currentNetworkType != "SABRE_WIFI")
+				if (act_dashboard.currentNetworkType != "WIFI_SABRE")
 				{
 					Android.App.AlertDialog.Builder _alert = new Android.App.AlertDialog.Builder(Activity);
 					_alert.SetTitle("Send Message Alert");

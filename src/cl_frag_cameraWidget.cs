@@ -41,7 +41,7 @@ namespace ixraLix
             {
                 _node_guid = Arguments.GetString("NODE_GUID");
                 _node_name = Arguments.GetString("NODE_NAME");
-                _widgetTitle = Arguments.GetString("TITLE");
+                _widgetTitle = Arguments.GetString("ITEM_TITLE");
             }
 
             TextView text_clock_title = view.FindViewById<TextView>(Resource.Id.text_clockTowerTimeWidget_title);

@@ -185,7 +185,7 @@ namespace ixraLix
                                                 FragmentManager.BeginTransaction().Replace(widgetToLoad, tempFragment1, "db" + SearchResult.dashboardPosition).Commit();
                                                 break;
                                             case "LOCATION":
-                                                cl_frag_locationWidget tempFragment2 = new cl_frag_locationWidget();
+                                                cl_frag_locationWidgetFull tempFragment2 = new cl_frag_locationWidgetFull();
                                                 tempFragment2.Arguments = initBundle;
                                                 FragmentManager.BeginTransaction().Replace(widgetToLoad, tempFragment2, "db" + SearchResult.dashboardPosition).Commit();
                                                 break;
@@ -195,7 +195,7 @@ namespace ixraLix
                                                 FragmentManager.BeginTransaction().Replace(widgetToLoad, tempFragment3, "db" + SearchResult.dashboardPosition).Commit();
                                                 break;
                                             case "POWER":
-                                                cl_frag_powerWidget tempFragment4 = new cl_frag_powerWidget();
+                                                cl_frag_powerWidgetFull tempFragment4 = new cl_frag_powerWidgetFull();
                                                 tempFragment4.Arguments = initBundle;
                                                 FragmentManager.BeginTransaction().Replace(widgetToLoad, tempFragment4, "db" + SearchResult.dashboardPosition).Commit();
                                                 break;

@@ -13,7 +13,6 @@ using Android.Views;
 using Android.Views.Animations;
 using Android.Widget;
 using Android.Support.V4.App;
-using System.Json;
 using System.Timers;
 using Android.Webkit;
 using Android.Locations;
@@ -156,9 +155,9 @@ namespace ixraLix
 				_node_guid = Arguments.GetString ("NODE_GUID");
 				_node_name = Arguments.GetString ("NODE_NAME");
 
-				_item_type = Arguments.GetString ("ITEM_TYPE");
+				_item_type = Arguments.GetString ("ITEM_TYPE") ?? Arguments.GetString ("WIDGET_TYPE");
 				_item_channel = Arguments.GetString ("ITEM_CHANNEL");
-				_item_title = Arguments.GetString ("ITEM_TITLE");
+				_item_title = Arguments.GetString ("ITEM_TITLE") ?? Arguments.GetString ("WIDGET_TITLE");
 			}
 
 			return view;

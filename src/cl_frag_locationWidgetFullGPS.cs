@@ -15,11 +15,9 @@ using Android.Views;
 using Android.Views.Animations;
 using Android.Widget;
 using Android.Support.V4.App;
-using System.Json;
 using System.Timers;
 using System.Security.Cryptography;
 using static ixraLix.cl_dataStructures;
-using static ixraLix.cl_http;
 
 
 

@@ -98,8 +98,8 @@ namespace ixraLix
             {
                 _dashboard_position = Arguments.GetString("DASHBOARD_POSITION");
                 _node_guid = Arguments.GetString("NODE_GUID");
-                _widget_type = Arguments.GetString("WIDGET_TYPE");
-                _widget_title = Arguments.GetString("WIDGET_TITLE");
+                _widget_type = Arguments.GetString("WIDGET_TYPE") ?? Arguments.GetString("ITEM_TYPE");
+                _widget_title = Arguments.GetString("WIDGET_TITLE") ?? Arguments.GetString("ITEM_TITLE");
                 _sender_frag = Arguments.GetString("SENDER");
             }
 

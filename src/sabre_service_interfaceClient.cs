@@ -1,20 +1,9 @@
+namespace ixraLix.sabre_ws;
 [System.Diagnostics.DebuggerStepThroughAttribute()]
 [System.CodeDom.Compiler.GeneratedCodeAttribute("System.ServiceModel", "4.0.0.0")]
 public partial class sabre_service_interfaceClient : System.ServiceModel.ClientBase<sabre_service_interface>, sabre_service_interface {
     
     public sabre_service_interfaceClient() {
-    }
-    
-    public sabre_service_interfaceClient(string endpointConfigurationName) : 
-            base(endpointConfigurationName) {
-    }
-    
-    public sabre_service_interfaceClient(string endpointConfigurationName, string remoteAddress) : 
-            base(endpointConfigurationName, remoteAddress) {
-    }
-    
-    public sabre_service_interfaceClient(string endpointConfigurationName, System.ServiceModel.EndpointAddress remoteAddress) : 
-            base(endpointConfigurationName, remoteAddress) {
     }
     
     public sabre_service_interfaceClient(System.ServiceModel.Channels.Binding binding, System.ServiceModel.EndpointAddress remoteAddress) : 

@@ -24,7 +24,7 @@ namespace ixraLix {
 
         private void sabre_webservice_init()
         {
-            var myBinding = new BasicHttpsBinding {
+            var myBinding = new BasicHttpBinding {
                 Name = "basicHttpsBinding", MaxReceivedMessageSize = 67108864
             };
             myBinding.ReaderQuotas = new XmlDictionaryReaderQuotas
@@ -33,7 +33,8 @@ namespace ixraLix {
                 MaxStringContentLength = 5242880
             };
             
-            var myEndpoint = new EndpointAddress("https://remote-service.example:49919/sabre_service.svc/soap");
+            var myEndpoint = new EndpointAddress(System.Environment.GetEnvironmentVariable("SABRE_WS_URL") ?? "https://remote-service.example:49919/sabre_service.svc/soap");
+            myBinding.Security.Mode = myEndpoint.Uri.Scheme == "http" ? BasicHttpSecurityMode.None : BasicHttpSecurityMode.Transport;
             _sabreWebServiceClient = new sabre_ws.sabre_service_interfaceClient(myBinding, myEndpoint);
         }
 
@@ -256,7 +257,7 @@ namespace ixraLix {
 
             cl_notification _notification = new cl_notification();
             cl_dataStructures._nodeAlarmsClass _alarmData = new _nodeAlarmsClass();
-            cl_dataStructures.wcf_notification_remoteMessageParser_response _ret = _notification.notification_remoteMessageParser(_r, _t, _m, ref _alarmData);
+            cl_dataStructures._returnResponse _ret = _notification.notification_remoteMessageParser(_r, _t, _m, ref _alarmData);
         }
     }
 }

@@ -1,4 +1,4 @@
-namespace sabre_ws {
+namespace ixraLix.sabre_ws {
     using System.Runtime.Serialization;
     using System;
 
@@ -96,6 +96,122 @@ namespace sabre_ws {
             }
             set {
                 this.Cmd_streamField = value;
+            }
+        }
+    }
+    
+    [global::System.Diagnostics.DebuggerStepThroughAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [global::System.Runtime.Serialization.DataContractAttribute(Name="cl_app_remoteCommands.rcmd_appSendRemoteCommandResponseClass", Namespace="http://schemas.datacontract.org/2004/07/sabre_ws")]
+    [global::System.SerializableAttribute()]
+    public partial class cl_app_remoteCommandsrcmd_appSendRemoteCommandResponseClass : object, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        [global::System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [global::System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string Cmd_guidField;
+        
+        [global::System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string Cmd_messageField;
+        
+        [global::System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string Cmd_resultField;
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        [global::System.Runtime.Serialization.DataMemberAttribute()]
+        public string Cmd_guid {
+            get {
+                return this.Cmd_guidField;
+            }
+            set {
+                this.Cmd_guidField = value;
+            }
+        }
+        
+        [global::System.Runtime.Serialization.DataMemberAttribute()]
+        public string Cmd_message {
+            get {
+                return this.Cmd_messageField;
+            }
+            set {
+                this.Cmd_messageField = value;
+            }
+        }
+        
+        [global::System.Runtime.Serialization.DataMemberAttribute()]
+        public string Cmd_result {
+            get {
+                return this.Cmd_resultField;
+            }
+            set {
+                this.Cmd_resultField = value;
+            }
+        }
+    }
+    
+    [global::System.Diagnostics.DebuggerStepThroughAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [global::System.Runtime.Serialization.DataContractAttribute(Name="cl_app_remoteCommands.rcmd_appGetRemoteCommandResultClass", Namespace="http://schemas.datacontract.org/2004/07/sabre_ws")]
+    [global::System.SerializableAttribute()]
+    public partial class cl_app_remoteCommandsrcmd_appGetRemoteCommandResultClass : object, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        [global::System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [global::System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string Cmd_appRegistrationGuidField;
+        
+        [global::System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string Cmd_guidField;
+        
+        [global::System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string Cmd_pskField;
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        [global::System.Runtime.Serialization.DataMemberAttribute()]
+        public string Cmd_appRegistrationGuid {
+            get {
+                return this.Cmd_appRegistrationGuidField;
+            }
+            set {
+                this.Cmd_appRegistrationGuidField = value;
+            }
+        }
+        
+        [global::System.Runtime.Serialization.DataMemberAttribute()]
+        public string Cmd_guid {
+            get {
+                return this.Cmd_guidField;
+            }
+            set {
+                this.Cmd_guidField = value;
+            }
+        }
+        
+        [global::System.Runtime.Serialization.DataMemberAttribute()]
+        public string Cmd_psk {
+            get {
+                return this.Cmd_pskField;
+            }
+            set {
+                this.Cmd_pskField = value;
             }
         }
     }
@@ -290,6 +406,64 @@ namespace sabre_ws {
             }
             set {
                 this.Reg_pskField = value;
+            }
+        }
+    }
+    
+    [global::System.Diagnostics.DebuggerStepThroughAttribute()]
+    [global::System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [global::System.Runtime.Serialization.DataContractAttribute(Name="cl_app_remoteCommands.rcmd_appDeviceRegistrationDataResponseClass", Namespace="http://schemas.datacontract.org/2004/07/sabre_ws")]
+    [global::System.SerializableAttribute()]
+    public partial class cl_app_remoteCommandsrcmd_appDeviceRegistrationDataResponseClass : object, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        [global::System.NonSerializedAttribute()]
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        [global::System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string Reg_deviceRegistrationGuidField;
+        
+        [global::System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string Reg_messageField;
+        
+        [global::System.Runtime.Serialization.OptionalFieldAttribute()]
+        private string Reg_resultField;
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+        
+        [global::System.Runtime.Serialization.DataMemberAttribute()]
+        public string Reg_deviceRegistrationGuid {
+            get {
+                return this.Reg_deviceRegistrationGuidField;
+            }
+            set {
+                this.Reg_deviceRegistrationGuidField = value;
+            }
+        }
+        
+        [global::System.Runtime.Serialization.DataMemberAttribute()]
+        public string Reg_message {
+            get {
+                return this.Reg_messageField;
+            }
+            set {
+                this.Reg_messageField = value;
+            }
+        }
+        
+        [global::System.Runtime.Serialization.DataMemberAttribute()]
+        public string Reg_result {
+            get {
+                return this.Reg_resultField;
+            }
+            set {
+                this.Reg_resultField = value;
             }
         }
     }

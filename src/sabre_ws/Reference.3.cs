@@ -1,4 +1,4 @@
-namespace sabre_ws {
+namespace ixraLix.sabre_ws {
     using System.Runtime.Serialization;
     
     
@@ -451,6 +451,91 @@ namespace sabre_ws {
     
     [System.Diagnostics.DebuggerStepThroughAttribute()]
     [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="sabws_NODE_getLastTEMPClass", Namespace="http://schemas.datacontract.org/2004/07/sabre_ws")]
+    public partial class sabws_NODE_getLastTEMPClass : object, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="sabws_NODE_getLastGPSClass", Namespace="http://schemas.datacontract.org/2004/07/sabre_ws")]
+    public partial class sabws_NODE_getLastGPSClass : object, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="cl_node_remoteCommands.rcmd_nodeRegisterRemoteAccessClass", Namespace="http://schemas.datacontract.org/2004/07/sabre_ws")]
+    public partial class cl_node_remoteCommandsrcmd_nodeRegisterRemoteAccessClass : object, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="cl_node_remoteCommands.rcmd_nodeRegisterRemoteAccessResponseClass", Namespace="http://schemas.datacontract.org/2004/07/sabre_ws")]
+    public partial class cl_node_remoteCommandsrcmd_nodeRegisterRemoteAccessResponseClass : object, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="cl_node_remoteCommands.rcmd_nodeCheckRemoteCommandsClass", Namespace="http://schemas.datacontract.org/2004/07/sabre_ws")]
+    public partial class cl_node_remoteCommandsrcmd_nodeCheckRemoteCommandsClass : object, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
     [System.Runtime.Serialization.DataContractAttribute(Name="cl_node_remoteCommands.rcmd_nodeCheckRemoteCommandsResponseClass", Namespace="http://schemas.datacontract.org/2004/07/sabre_ws")]
     public partial class cl_node_remoteCommandsrcmd_nodeCheckRemoteCommandsResponseClass : object, System.Runtime.Serialization.IExtensibleDataObject {
         
@@ -647,6 +732,23 @@ namespace sabre_ws {
             }
             set {
                 this.Cmd_statusField = value;
+            }
+        }
+    }
+    
+    [System.Diagnostics.DebuggerStepThroughAttribute()]
+    [System.CodeDom.Compiler.GeneratedCodeAttribute("System.Runtime.Serialization", "4.0.0.0")]
+    [System.Runtime.Serialization.DataContractAttribute(Name="cl_node_remoteCommands.rcmd_nodePostRemoteCommandStatusResponseClass", Namespace="http://schemas.datacontract.org/2004/07/sabre_ws")]
+    public partial class cl_node_remoteCommandsrcmd_nodePostRemoteCommandStatusResponseClass : object, System.Runtime.Serialization.IExtensibleDataObject {
+        
+        private System.Runtime.Serialization.ExtensionDataObject extensionDataField;
+        
+        public System.Runtime.Serialization.ExtensionDataObject ExtensionData {
+            get {
+                return this.extensionDataField;
+            }
+            set {
+                this.extensionDataField = value;
             }
         }
     }
