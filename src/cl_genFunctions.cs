@@ -1907,7 +1907,7 @@ namespace ixraLix
 
                 char[] relaySeparators = new char[] { '=' };
 
-                string[] relayListData = _stateStream.Split(listSeparators);
+                string[] relayListData = _stateStream.Trim().Split(listSeparators);
 
                 foreach (string relayString in relayListData)
                 {

@@ -1611,7 +1611,7 @@ namespace ixraLix
                      _nodeData.node_powerData = _powerData;
                      _nodeData.node_adc0Data = _adc0Data;
                      _alarmData.alarm_nodeGuid = _nodeData.node_guid;
-                     cl_dataStructures._returnResponse _alarmResponse = _functionLib.alarmsList_searchAdd(_alarmData);
+                     cl_dataStructures._returnResponse _alarmResponse = _alarmData.alarm_guid == null ? new cl_dataStructures._returnResponse() : _functionLib.alarmsList_searchAdd(_alarmData);
 
                      if (_alarmResponse.result == "ERROR")
                      {
