@@ -29,7 +29,7 @@ namespace ixraLix {
             if (_longitude.Length == 0) return;
             try {
                 string strURL = string.Empty;
-                strURL = (Environment.GetEnvironmentVariable("SABRE_WEATHER_URL") ?? "http://api.openweathermap.org/data/2.5/weather") + "?lat=" + _latitude + "&lon=" + _longitude + "&mode=xml&units=metric&appid=" + openWeatherAPIKey;
+                strURL = (System.Environment.GetEnvironmentVariable("SABRE_WEATHER_URL") ?? "http://api.openweathermap.org/data/2.5/weather") + "?lat=" + _latitude + "&lon=" + _longitude + "&mode=xml&units=metric&appid=" + openWeatherAPIKey;
                 HttpWebRequest request = (HttpWebRequest)WebRequest.Create(new Uri(strURL));
                 request.ContentType = "application/xml";
                 request.Method = "GET";
