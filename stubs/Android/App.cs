@@ -32,8 +32,6 @@ namespace Android.App
     public sealed class ServiceAttribute : Attribute
     {
         public string Label { get; set; }
-        public string Name { get; set; }
-        public bool Exported { get; set; }
     }
 
     [AttributeUsage(AttributeTargets.Class, AllowMultiple = true)]
@@ -45,7 +43,6 @@ namespace Android.App
         }
 
         public string[] Actions { get; private set; }
-        public string[] Categories { get; set; }
     }
     #endregion
 
@@ -80,7 +77,7 @@ namespace Android.App
         internal MenuImpl OptionsMenu;
         private FragmentManagerCore _appFragments;
 
-        internal FragmentManagerCore AppFragments => _appFragments ?? (_appFragments = new FragmentManagerCore(this, null));
+        internal FragmentManagerCore AppFragments => _appFragments ?? (_appFragments = new FragmentManagerCore(this));
 
         /// <summary>The fragment managers of this activity (Android.App, then the support one if any).</summary>
         internal virtual IEnumerable<FragmentManagerCore> FragmentCores
@@ -134,6 +131,8 @@ namespace Android.App
 
         internal void PerformStop()
         {
+            if (!IsFinishing)
+                OnSaveInstanceState(new Bundle());
             Dispatch(FragState.ViewCreated);
             OnStop();
             Life = ActivityLife.Stopped;
@@ -173,7 +172,6 @@ namespace Android.App
         public LayoutInflater LayoutInflater => new LayoutInflater(this);
         public MenuInflater MenuInflater => new MenuInflater(this);
         public FragmentManager FragmentManager => FragmentManager.For(AppFragments);
-        public Application Application => (Application)Application.Context;
 
         /// <summary>True while this activity is on top, resumed, and no dialog of it is showing.</summary>
         public bool HasWindowFocus => AndroidHost.HasFocus(this);
@@ -314,8 +312,6 @@ namespace Android.App
         }
 
         public abstract IBinder OnBind(Intent intent);
-
-        public virtual void OnDestroy() { }
     }
 
     #region Android.App fragments ***
@@ -332,41 +328,26 @@ namespace Android.App
         }
 
         public string Tag => _record.Tag;
-        public int Id => _record.ContainerId;
         public View View => _record.View;
         public Activity Activity => _record.Activity;
-        public Context Context => _record.Activity;
-        public bool IsAdded => _record.Added;
         public bool IsHidden => _record.Hidden;
         public bool IsVisible => _record.IsVisible;
-        public bool IsResumed => _record.State == FragState.Resumed;
         public FragmentManager FragmentManager => _record.Manager == null ? null : FragmentManager.For(_record.Manager);
-        public FragmentManager ChildFragmentManager => FragmentManager.For(_record.Child ?? (_record.Child = new FragmentManagerCore(null, this)));
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
-        public virtual void OnActivityCreated(Bundle savedInstanceState) { }
         public virtual void OnStart() { }
         public virtual void OnResume() { }
         public virtual void OnPause() { }
-        public virtual void OnStop() { }
-        public virtual void OnDestroyView() { }
-        public virtual void OnDestroy() { }
-        public virtual void OnHiddenChanged(bool hidden) { }
         public virtual void OnSaveInstanceState(Bundle outState) { }
 
         void IHostedFragment.DoCreate() => OnCreate(null);
         View IHostedFragment.DoCreateView(LayoutInflater inflater, ViewGroup container) => OnCreateView(inflater, container, null);
         void IHostedFragment.DoViewCreated(View view) => OnViewCreated(view, null);
-        void IHostedFragment.DoActivityCreated() => OnActivityCreated(null);
         void IHostedFragment.DoStart() => OnStart();
         void IHostedFragment.DoResume() => OnResume();
         void IHostedFragment.DoPause() => OnPause();
-        void IHostedFragment.DoStop() => OnStop();
-        void IHostedFragment.DoDestroyView() => OnDestroyView();
-        void IHostedFragment.DoDestroy() => OnDestroy();
-        void IHostedFragment.DoHiddenChanged(bool hidden) => OnHiddenChanged(hidden);
     }
 
     public class FragmentManager : Java.Lang.Object
@@ -386,7 +367,6 @@ namespace Android.App
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(_core);
         public Fragment FindFragmentByTag(string tag) => (Fragment)_core.FindByTag(tag);
-        public void ExecutePendingTransactions() => AndroidHost.Invoke(_core.ExecutePending);
     }
 
     public class FragmentTransaction : Java.Lang.Object
@@ -400,12 +380,18 @@ namespace Android.App
             _t = core.Begin();
         }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { _core.AddOp(_t, "Add", fragment, containerViewId, tag); return this; }
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) { _core.AddOp(_t, "Replace", fragment, containerViewId, tag); return this; }
-        public FragmentTransaction Remove(Fragment fragment) { _core.AddOp(_t, "Remove", fragment); return this; }
-        public FragmentTransaction Hide(Fragment fragment) { _core.AddOp(_t, "Hide", fragment); return this; }
-        public FragmentTransaction Show(Fragment fragment) { _core.AddOp(_t, "Show", fragment); return this; }
+        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Op("Add", fragment, containerViewId, tag);
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Op("Replace", fragment, containerViewId, tag);
+        public FragmentTransaction Remove(Fragment fragment) => Op("Remove", fragment);
+        public FragmentTransaction Hide(Fragment fragment) => Op("Hide", fragment);
+        public FragmentTransaction Show(Fragment fragment) => Op("Show", fragment);
         public int Commit() => _core.Commit(_t);
+
+        private FragmentTransaction Op(string kind, Fragment fragment, int containerViewId = 0, string tag = null)
+        {
+            _core.AddOp(_t, kind, fragment, containerViewId, tag);
+            return this;
+        }
     }
     #endregion
 
@@ -480,17 +466,12 @@ namespace Android.App
 
         public void Set(AlarmType type, long triggerAtMillis, PendingIntent operation)
         {
-            Schedule(type, triggerAtMillis, Timeout.Infinite, operation);
+            Schedule(type, triggerAtMillis, operation);
         }
 
         public void SetExact(AlarmType type, long triggerAtMillis, PendingIntent operation)
         {
-            Schedule(type, triggerAtMillis, Timeout.Infinite, operation);
-        }
-
-        public void SetRepeating(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
-        {
-            Schedule(type, triggerAtMillis, intervalMillis, operation);
+            Schedule(type, triggerAtMillis, operation);
         }
 
         public void Cancel(PendingIntent operation)
@@ -505,7 +486,7 @@ namespace Android.App
             }
         }
 
-        private void Schedule(AlarmType type, long triggerAtMillis, long intervalMillis, PendingIntent operation)
+        private void Schedule(AlarmType type, long triggerAtMillis, PendingIntent operation)
         {
             Cancel(operation);
             long now = type == AlarmType.Rtc || type == AlarmType.RtcWakeup ? Java.Lang.JavaSystem.CurrentTimeMillis() : SystemClock.ElapsedRealtime();
@@ -515,15 +496,12 @@ namespace Android.App
                 Timer timer = null;
                 timer = new Timer(_ =>
                 {
-                    if (intervalMillis == Timeout.Infinite)
-                    {
-                        lock (_alarms)
-                            _alarms.RemoveAll(a => a.Timer == timer);
-                    }
+                    lock (_alarms)
+                        _alarms.RemoveAll(a => a.Timer == timer);
                     operation.Send();
                 }, null, Timeout.Infinite, Timeout.Infinite);
                 _alarms.Add((operation, timer));
-                timer.Change(due, intervalMillis);
+                timer.Change(due, Timeout.Infinite);
             }
         }
     }

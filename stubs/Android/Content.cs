@@ -35,16 +35,15 @@ namespace Android.Content
 
         public virtual Resources Resources => Resources.Shared;
         public virtual PackageManager PackageManager => PackageManager.Instance;
-        public virtual Context ApplicationContext => Application.Context;
 
         public string GetString(int resId)
         {
             return ResourceTable.GetString(resId);
         }
 
+        /// <summary>Nothing sends the screen on/off broadcasts the app listens for, so this keeps nothing.</summary>
         public virtual Intent RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
         {
-            AndroidHost.RegisterReceiver(receiver, filter);
             return null;
         }
 
@@ -60,7 +59,6 @@ namespace Android.Content
 
     public class Intent : Java.Lang.Object
     {
-        public const string ActionMain = "android.intent.action.MAIN";
         public const string ActionScreenOff = "android.intent.action.SCREEN_OFF";
         public const string ActionScreenOn = "android.intent.action.SCREEN_ON";
 
@@ -68,11 +66,6 @@ namespace Android.Content
 
         public Intent()
         {
-        }
-
-        public Intent(string action)
-        {
-            Action = action;
         }
 
         public Intent(Context packageContext, Type type)
@@ -83,7 +76,6 @@ namespace Android.Content
         /// <summary>The class the intent names (Android's component).</summary>
         internal Type ComponentType { get; set; }
         public string Action { get; set; }
-        public ActivityFlags Flags { get; set; }
 
         /// <summary>A copy of the extras, or null when there are none (as on Android).</summary>
         public Bundle Extras => _extras == null ? null : new Bundle(_extras);
@@ -96,16 +88,13 @@ namespace Android.Content
             return this;
         }
 
-        public Intent AddFlags(ActivityFlags flags)
+        public Intent PutExtra(string name, string value) => With(() => ExtrasForWrite.Put(name, value));
+
+        private Intent With(Action set)
         {
-            Flags |= flags;
+            set();
             return this;
         }
-
-        public Intent PutExtra(string name, string value) { ExtrasForWrite.Put(name, value); return this; }
-        public Intent PutExtra(string name, int value) { ExtrasForWrite.Put(name, value); return this; }
-        public Intent PutExtra(string name, bool value) { ExtrasForWrite.Put(name, value); return this; }
-        public Intent PutExtra(string name, long value) { ExtrasForWrite.Put(name, value); return this; }
 
         public Intent PutExtras(Bundle extras)
         {
@@ -114,8 +103,7 @@ namespace Android.Content
         }
 
         public string GetStringExtra(string name) => _extras?.GetString(name);
-        public int GetIntExtra(string name, int defaultValue) => _extras == null ? defaultValue : _extras.GetInt(name, defaultValue);
-        public bool GetBooleanExtra(string name, bool defaultValue) => _extras == null ? defaultValue : _extras.GetBoolean(name, defaultValue);
+        public int GetIntExtra(string name, int defaultValue) => _extras == null ? defaultValue : _extras.Get(name, defaultValue);
 
         /// <summary>Android's filterEquals: same action and component (extras do not count).</summary>
         internal bool FilterEquals(Intent other)
@@ -124,26 +112,14 @@ namespace Android.Content
         }
     }
 
-    [Flags]
-    public enum ActivityFlags
-    {
-        NewTask = 268435456,
-        ClearTop = 67108864,
-        SingleTop = 536870912
-    }
-
     public class IntentFilter : Java.Lang.Object
     {
-        internal readonly List<string> Actions = new List<string>();
-
         public IntentFilter(string action)
         {
-            Actions.Add(action);
         }
 
         public void AddAction(string action)
         {
-            Actions.Add(action);
         }
     }
 
@@ -155,16 +131,6 @@ namespace Android.Content
     [AttributeUsage(AttributeTargets.Class)]
     public sealed class BroadcastReceiverAttribute : Attribute
     {
-        public bool Enabled { get; set; } = true;
-        public bool Exported { get; set; }
-        public string Label { get; set; }
-        public string Name { get; set; }
-    }
-
-    public interface IDialogInterface
-    {
-        void Dismiss();
-        void Cancel();
     }
 
     public class DialogClickEventArgs : EventArgs
@@ -210,11 +176,6 @@ namespace Android.Content.Res
         internal static readonly Resources Shared = new Resources();
 
         public Configuration Configuration { get; } = new Configuration();
-
-        public string GetString(int id)
-        {
-            return ResourceTable.GetString(id);
-        }
     }
 }
 
@@ -251,8 +212,7 @@ namespace Android.Content.PM
         {
             if (AndroidHost.LauncherActivity == null)
                 return null;
-            var intent = new Intent(Application.Context, AndroidHost.LauncherActivity) { Action = Intent.ActionMain };
-            return intent.AddFlags(ActivityFlags.NewTask);
+            return new Intent(Application.Context, AndroidHost.LauncherActivity);
         }
     }
 }

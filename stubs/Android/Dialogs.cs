@@ -13,7 +13,7 @@ using Android.Widget;
 namespace Android.App
 {
     #region Dialogs ***
-    public class Dialog : Java.Lang.Object, IDialogInterface
+    public class Dialog : Java.Lang.Object
     {
         private string _title;
 
@@ -44,8 +44,6 @@ namespace Android.App
                 AndroidHost.Print("dialog", "title: \"" + title + "\"");
         }
 
-        public View FindViewById(int id) => ContentView?.FindViewById(id);
-
         public void Show()
         {
             if (IsShowing)
@@ -61,18 +59,9 @@ namespace Android.App
                 return;
             IsShowing = false;
             AndroidHost.DialogDismissed(this);
-            AndroidHost.Print("dialog", "dismissed \"" + _title + "\"");
+            AndroidHost.Print("dialog", "dismissed " + (_title == null ? "(no title)" : "\"" + _title + "\""));
         }
 
-        public void Cancel()
-        {
-            Dismiss();
-        }
-
-        public void Hide()
-        {
-            Dismiss();
-        }
 
         /// <summary>One line: title, message, buttons, list items and the texts of a custom view.</summary>
         internal virtual string Describe()
@@ -94,12 +83,9 @@ namespace Android.App
     {
         public const int ButtonPositive = -1;
         public const int ButtonNegative = -2;
-        public const int ButtonNeutral = -3;
 
         private string _message;
         internal readonly List<(int Which, string Text, EventHandler<DialogClickEventArgs> Handler)> Buttons = new List<(int, string, EventHandler<DialogClickEventArgs>)>();
-        internal string[] Items;
-        internal EventHandler<DialogClickEventArgs> ItemHandler;
 
         public AlertDialog(Context context) : base(context)
         {
@@ -118,14 +104,12 @@ namespace Android.App
             string text = base.Describe();
             if (!string.IsNullOrEmpty(_message))
                 text += " | message: \"" + _message.Replace("\n", "\\n") + "\"";
-            if (Items != null)
-                text += " | items: " + string.Join(", ", Items.Select((s, i) => i + ":\"" + s + "\""));
             if (Buttons.Count > 0)
                 text += " | buttons: " + string.Join(", ", Buttons.Select(b => "[" + b.Text + "]"));
             return text;
         }
 
-        /// <summary>Presses a button (by its text) or a list item (by its text); false when none matches.</summary>
+        /// <summary>Presses a button by its text; false when none matches.</summary>
         internal bool Press(string text)
         {
             foreach (var b in Buttons)
@@ -137,13 +121,6 @@ namespace Android.App
                     return true;
                 }
             }
-            int index = Items == null ? -1 : Array.FindIndex(Items, s => string.Equals(s, text, StringComparison.OrdinalIgnoreCase));
-            if (index >= 0)
-            {
-                ItemHandler?.Invoke(this, new DialogClickEventArgs(index));
-                Dismiss();
-                return true;
-            }
             return false;
         }
 
@@ -153,24 +130,24 @@ namespace Android.App
             private string _title;
             private string _message;
             private View _view;
-            private bool _cancelable = true;
             private readonly List<(int, string, EventHandler<DialogClickEventArgs>)> _buttons = new List<(int, string, EventHandler<DialogClickEventArgs>)>();
-            private string[] _items;
-            private EventHandler<DialogClickEventArgs> _itemHandler;
 
             public Builder(Context context)
             {
                 _context = context;
             }
 
-            public Builder SetTitle(string title) { _title = title; return this; }
-            public Builder SetMessage(string message) { _message = message; return this; }
-            public Builder SetView(View view) { _view = view; return this; }
-            public Builder SetCancelable(bool cancelable) { _cancelable = cancelable; return this; }
-            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons.Add((ButtonPositive, text, handler)); return this; }
-            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons.Add((ButtonNegative, text, handler)); return this; }
-            public Builder SetNeutralButton(string text, EventHandler<DialogClickEventArgs> handler) { _buttons.Add((ButtonNeutral, text, handler)); return this; }
-            public Builder SetItems(string[] items, EventHandler<DialogClickEventArgs> handler) { _items = items; _itemHandler = handler; return this; }
+            public Builder SetTitle(string title) => With(() => _title = title);
+            public Builder SetMessage(string message) => With(() => _message = message);
+            public Builder SetView(View view) => With(() => _view = view);
+            public Builder SetPositiveButton(string text, EventHandler<DialogClickEventArgs> handler) => With(() => _buttons.Add((ButtonPositive, text, handler)));
+            public Builder SetNegativeButton(string text, EventHandler<DialogClickEventArgs> handler) => With(() => _buttons.Add((ButtonNegative, text, handler)));
+
+            private Builder With(Action set)
+            {
+                set();
+                return this;
+            }
 
             public AlertDialog Create()
             {
@@ -178,9 +155,7 @@ namespace Android.App
                 dialog.SetTitle(_title);
                 dialog.SetMessage(_message);
                 dialog.ContentView = _view;
-                dialog.Buttons.AddRange(_buttons.OrderBy(b => b.Item1));
-                dialog.Items = _items;
-                dialog.ItemHandler = _itemHandler;
+                dialog.Buttons.AddRange(_buttons);
                 return dialog;
             }
 
@@ -214,21 +189,16 @@ namespace Android.App
     [Flags]
     public enum NotificationDefaults
     {
-        Sound = 1,
-        Vibrate = 2,
-        Lights = 4,
         All = -1
     }
 
     public enum NotificationImportance
     {
-        Default = 3,
         High = 4
     }
 
     public enum NotificationVisibility
     {
-        Private = 0,
         Public = 1
     }
 
@@ -249,8 +219,14 @@ namespace Android.App
             internal string Text;
             internal string Summary;
 
-            public BigTextStyle BigText(string text) { Text = text; return this; }
-            public BigTextStyle SetSummaryText(string text) { Summary = text; return this; }
+            public BigTextStyle BigText(string text) => With(() => Text = text);
+            public BigTextStyle SetSummaryText(string text) => With(() => Summary = text);
+
+            private BigTextStyle With(Action set)
+            {
+                set();
+                return this;
+            }
         }
 
         public class Builder : Java.Lang.Object
@@ -261,16 +237,22 @@ namespace Android.App
             {
             }
 
-            public Builder SetContentIntent(PendingIntent intent) { _n.ContentIntent = intent; return this; }
-            public Builder SetContentTitle(string title) { _n.Title = title; return this; }
-            public Builder SetContentText(string text) { _n.Text = text; return this; }
-            public Builder SetStyle(Style style) { _n.BigText = (style as BigTextStyle)?.Text; return this; }
-            public Builder SetAutoCancel(bool autoCancel) { _n.AutoCancel = autoCancel; return this; }
-            public Builder SetDefaults(NotificationDefaults defaults) { return this; }
-            public Builder SetLargeIcon(Bitmap icon) { return this; }
-            public Builder SetSmallIcon(int icon) { return this; }
-            public Builder SetChannelId(string channelId) { return this; }
+            public Builder SetContentIntent(PendingIntent intent) => With(() => _n.ContentIntent = intent);
+            public Builder SetContentTitle(string title) => With(() => _n.Title = title);
+            public Builder SetContentText(string text) => With(() => _n.Text = text);
+            public Builder SetStyle(Style style) => With(() => _n.BigText = (style as BigTextStyle)?.Text);
+            public Builder SetAutoCancel(bool autoCancel) => With(() => _n.AutoCancel = autoCancel);
+            public Builder SetDefaults(NotificationDefaults defaults) => this;
+            public Builder SetLargeIcon(Bitmap icon) => this;
+            public Builder SetSmallIcon(int icon) => this;
+            public Builder SetChannelId(string channelId) => this;
             public Notification Build() => _n;
+
+            private Builder With(Action set)
+            {
+                set();
+                return this;
+            }
         }
     }
 
@@ -300,10 +282,6 @@ namespace Android.App
             AndroidHost.PostNotification(id, notification);
         }
 
-        public void Cancel(int id)
-        {
-            AndroidHost.RemoveNotification(id);
-        }
     }
     #endregion
 }

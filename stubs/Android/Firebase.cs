@@ -33,7 +33,7 @@ namespace Firebase
                 Assembly own = typeof(AppServices).Assembly;
                 Type type = AppDomain.CurrentDomain.GetAssemblies()
                     .Where(a => a != own && !a.IsDynamic)
-                    .SelectMany(a => { try { return a.GetTypes(); } catch (ReflectionTypeLoadException ex) { return ex.Types.Where(t => t != null); } })
+                    .SelectMany(ResourceTable.TypesOf)
                     .FirstOrDefault(t => typeof(T).IsAssignableFrom(t) && !t.IsAbstract);
                 T service = type == null ? null : (T)Activator.CreateInstance(type);
                 service?.OnCreate();

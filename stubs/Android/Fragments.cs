@@ -1,9 +1,9 @@
 // Stand-in for the fragment machinery that Android.App.FragmentManager and the support library's
 // FragmentManager share (internal): transactions (add, replace, hide, show, remove, back stack) run
-// on the UI thread after Commit, and each added fragment follows its host's lifecycle (the activity,
-// or the parent fragment for a child manager): create, create view (placed into the container
-// found by id under the host's view), activity created, start, resume, and back down. Hidden
-// fragments keep their state (they still resume), only their view is Gone.
+// on the UI thread after Commit, and each added fragment follows its activity's lifecycle: create,
+// create view (placed into the container found by id in the activity's views), view created,
+// start, resume, and back down. Hidden fragments keep their state (they still resume), only their
+// view is Gone.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -28,14 +28,9 @@ namespace Android.App
         void DoCreate();
         View DoCreateView(LayoutInflater inflater, ViewGroup container);
         void DoViewCreated(View view);
-        void DoActivityCreated();
         void DoStart();
         void DoResume();
         void DoPause();
-        void DoStop();
-        void DoDestroyView();
-        void DoDestroy();
-        void DoHiddenChanged(bool hidden);
     }
 
     internal class FragmentRecord
@@ -49,7 +44,6 @@ namespace Android.App
         public ViewGroup Container;
         public Bundle Arguments;
         public FragmentManagerCore Manager;
-        public FragmentManagerCore Child;
 
         public Activity Activity => Manager?.Activity;
 
@@ -76,22 +70,18 @@ namespace Android.App
         }
 
         private readonly Activity _activity;
-        private readonly IHostedFragment _parent;
         private readonly List<IHostedFragment> _added = new List<IHostedFragment>();
         private readonly List<Transaction> _pending = new List<Transaction>();
         private readonly List<Transaction> _backStack = new List<Transaction>();
         /// <summary>The typed FragmentManager that wraps this core (one per core).</summary>
         public object Wrapper;
 
-        public FragmentManagerCore(Activity activity, IHostedFragment parent)
+        public FragmentManagerCore(Activity activity)
         {
             _activity = activity;
-            _parent = parent;
         }
 
-        public Activity Activity => _parent != null ? _parent.Record.Activity : _activity;
-        private FragState HostState => _parent != null ? _parent.Record.State : _activity.FragmentHostState;
-        private View Root => _parent != null ? _parent.Record.View : _activity.ContentRoot;
+        public Activity Activity => _activity;
 
         public IHostedFragment[] Added
         {
@@ -102,20 +92,6 @@ namespace Android.App
         {
             lock (_added)
                 return _added.LastOrDefault(f => f.Record.Tag == tag);
-        }
-
-        /// <summary>Every fragment under this manager, children included.</summary>
-        public IEnumerable<IHostedFragment> AllDeep()
-        {
-            foreach (IHostedFragment f in Added)
-            {
-                yield return f;
-                if (f.Record.Child != null)
-                {
-                    foreach (IHostedFragment c in f.Record.Child.AllDeep())
-                        yield return c;
-                }
-            }
         }
 
         #region Transactions ***
@@ -195,7 +171,7 @@ namespace Android.App
             r.Added = true;
             lock (_added)
                 _added.Add(f);
-            MoveTo(f, HostState);
+            MoveTo(f, _activity.FragmentHostState);
         }
 
         private void Remove(IHostedFragment f)
@@ -214,10 +190,7 @@ namespace Android.App
             r.Hidden = hidden;
             if (r.View != null)
                 r.View.Visibility = hidden ? ViewStates.Gone : ViewStates.Visible;
-            f.DoHiddenChanged(hidden);
         }
-
-        public int BackStackCount => _backStack.Count;
 
         /// <summary>Undoes the last transaction put on the back stack; false when there is none.</summary>
         public bool PopBackStack()
@@ -256,7 +229,7 @@ namespace Android.App
         #endregion
 
         #region Lifecycle ***
-        /// <summary>Brings every added fragment to the host's new state (and their children after them).</summary>
+        /// <summary>Brings every added fragment to the activity's new state.</summary>
         public void DispatchState(FragState state)
         {
             if (state > FragState.Created)
@@ -289,11 +262,9 @@ namespace Android.App
                         r.State = FragState.Resumed;
                         break;
                 }
-                r.Child?.DispatchState(r.State);
             }
             while (r.State > target)
             {
-                r.Child?.DispatchState(r.State - 1);
                 switch (r.State)
                 {
                     case FragState.Resumed:
@@ -301,18 +272,15 @@ namespace Android.App
                         r.State = FragState.Started;
                         break;
                     case FragState.Started:
-                        f.DoStop();
                         r.State = FragState.ViewCreated;
                         break;
                     case FragState.ViewCreated:
-                        f.DoDestroyView();
                         r.Container?.RemoveView(r.View);
                         r.View = null;
                         r.Container = null;
                         r.State = FragState.Created;
                         break;
                     case FragState.Created:
-                        f.DoDestroy();
                         r.State = FragState.None;
                         break;
                 }
@@ -325,7 +293,7 @@ namespace Android.App
             ViewGroup container = null;
             if (r.ContainerId != 0)
             {
-                container = Root?.FindViewById(r.ContainerId) as ViewGroup;
+                container = _activity.ContentRoot.FindViewById(r.ContainerId) as ViewGroup;
                 if (container == null)
                     Console.Error.WriteLine("FragmentManager: no view found for id " + ResourceTable.NameOf(r.ContainerId) + " for fragment " + f.GetType().Name + " (" + r.Tag + ")");
             }
@@ -343,7 +311,6 @@ namespace Android.App
                 }
                 f.DoViewCreated(view);
             }
-            f.DoActivityCreated();
         }
         #endregion
     }

@@ -1,6 +1,7 @@
 // Stand-in for Google Play services as src/ uses them: Android.Gms.Common (availability: always
 // success) and Android.Gms.Maps (+Model): a SupportMapFragment whose GoogleMap records the camera
 // and the markers, shown by a dump of the map's view.
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.Content;
@@ -112,7 +113,7 @@ namespace Android.Gms.Maps
             return new MapSurface(inflater.Context, _map);
         }
 
-        public override void OnActivityCreated(Bundle savedInstanceState)
+        public override void OnViewCreated(View view, Bundle savedInstanceState)
         {
             foreach (IOnMapReadyCallback callback in _waiting)
                 callback.OnMapReady(_map);
@@ -165,10 +166,16 @@ namespace Android.Gms.Maps.Model
         internal string Title;
         internal string Snippet;
 
-        public MarkerOptions SetPosition(LatLng position) { Position = new LatLng(position.Latitude, position.Longitude); return this; }
-        public MarkerOptions SetTitle(string title) { Title = title; return this; }
-        public MarkerOptions SetSnippet(string snippet) { Snippet = snippet; return this; }
+        public MarkerOptions SetPosition(LatLng position) => With(() => Position = new LatLng(position.Latitude, position.Longitude));
+        public MarkerOptions SetTitle(string title) => With(() => Title = title);
+        public MarkerOptions SetSnippet(string snippet) => With(() => Snippet = snippet);
         public MarkerOptions Draggable(bool draggable) => this;
+
+        private MarkerOptions With(Action set)
+        {
+            set();
+            return this;
+        }
     }
 
     public class Marker : Java.Lang.Object

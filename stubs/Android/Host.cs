@@ -7,7 +7,6 @@ using System;
 using System.Collections.Concurrent;
 using System.IO;
 using System.Threading;
-using System.Threading.Tasks;
 
 namespace Android.App
 {
@@ -30,7 +29,11 @@ namespace Android.App
         public static string ResourcesDir
         {
             get { return _resourcesDir ?? Path.Combine(AppContext.BaseDirectory, "Resources"); }
-            set { _resourcesDir = value; ResourceTable.Reset(); }
+            set
+            {
+                _resourcesDir = value;
+                ResourceTable.Reset();
+            }
         }
 
         /// <summary>The app's generated Resource class; found by reflection when left null.</summary>
@@ -90,12 +93,16 @@ namespace Android.App
             {
                 if (_uiThread != null)
                     return;
+                // The app runs a dozen sleeping loops on pool threads at once; a pool that starts
+                // them all at once (as the device's does) keeps them from starving each other.
+                ThreadPool.GetMinThreads(out int workers, out int io);
+                ThreadPool.SetMinThreads(Math.Max(workers, 64), io);
                 _uiThread = new Thread(UiLoop) { IsBackground = true, Name = "main" };
                 _uiThread.Start();
+                string port = Environment.GetEnvironmentVariable("FIREBASE_PUSH_PORT");
+                if (!string.IsNullOrEmpty(port) && int.TryParse(port, out int p))
+                    Firebase.Messaging.FirebaseMessagingService.StartPushListener(p);
             }
-            string port = Environment.GetEnvironmentVariable("FIREBASE_PUSH_PORT");
-            if (!string.IsNullOrEmpty(port) && int.TryParse(port, out int p))
-                Firebase.Messaging.FirebaseMessagingService.StartPushListener(p);
         }
 
         public static bool IsUiThread => Thread.CurrentThread == _uiThread;
@@ -105,11 +112,6 @@ namespace Android.App
         {
             Start();
             _queue.Add(action);
-        }
-
-        public static void PostDelayed(Action action, long delayMillis)
-        {
-            Task.Delay(TimeSpan.FromMilliseconds(Math.Max(0, delayMillis))).ContinueWith(_ => Post(action));
         }
 
         /// <summary>Runs at once on the UI thread, else queues (Activity.RunOnUiThread).</summary>
@@ -132,9 +134,18 @@ namespace Android.App
             {
                 Post(() =>
                 {
-                    try { result = func(); }
-                    catch (Exception ex) { error = ex; }
-                    finally { done.Set(); }
+                    try
+                    {
+                        result = func();
+                    }
+                    catch (Exception ex)
+                    {
+                        error = ex;
+                    }
+                    finally
+                    {
+                        done.Set();
+                    }
                 });
                 done.Wait();
             }
@@ -145,7 +156,11 @@ namespace Android.App
 
         public static void Invoke(Action action)
         {
-            Invoke<bool>(() => { action(); return true; });
+            Invoke<bool>(() =>
+            {
+                action();
+                return true;
+            });
         }
 
         private static void UiLoop()

@@ -1,8 +1,8 @@
 // Stand-in for the Android system's activity manager, window manager and notification shade, as a
 // host program drives them: starting the launcher activity and running lifecycles, the activity
 // stack (start, results, SingleTop relaunch, finish), the dialogs on screen, posted notifications,
-// registered receivers, and the host's view of the screen (find a view, dump, back, menu, press a
-// dialog button, open a notification). Everything here runs on the UI thread.
+// and the host's view of the screen (find a view, dump, back, menu, press a dialog button, open a
+// notification). Everything here runs on the UI thread.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -38,7 +38,7 @@ namespace Android.App
         {
             Start();
             LauncherActivity = activityType;
-            return Invoke(() => StartNow(null, new Intent(Application.Context, activityType) { Action = Intent.ActionMain }, -1));
+            return Invoke(() => StartNow(null, new Intent(Application.Context, activityType), -1));
         }
 
         internal static void StartActivity(Activity caller, Intent intent, int requestCode)
@@ -285,16 +285,6 @@ namespace Android.App
         }
         #endregion
 
-        #region Receivers ***
-        private static readonly List<(BroadcastReceiver Receiver, IntentFilter Filter)> _receivers = new List<(BroadcastReceiver, IntentFilter)>();
-
-        internal static void RegisterReceiver(BroadcastReceiver receiver, IntentFilter filter)
-        {
-            lock (_receivers)
-                _receivers.Add((receiver, filter));
-        }
-        #endregion
-
         #region The host's view of the screen ***
         /// <summary>
         /// A view of the top activity: by the tag of the fragment holding it and its Resource.Id
@@ -325,7 +315,7 @@ namespace Android.App
                 return top.ContentRoot;
             if (fragmentTag == "dialog")
                 return DialogsOf(top).Reverse().Select(d => d.ContentView).FirstOrDefault(v => v != null);
-            IHostedFragment f = top.FragmentCores.SelectMany(c => c.AllDeep()).LastOrDefault(x => x.Record.Tag == fragmentTag);
+            IHostedFragment f = top.FragmentCores.SelectMany(c => c.Added).LastOrDefault(x => x.Record.Tag == fragmentTag);
             return f?.Record.View;
         }
 
@@ -365,7 +355,7 @@ namespace Android.App
                 Dialog[] dialogs = DialogsOf(top);
                 if (dialogs.Length > 0)
                 {
-                    dialogs.Last().Cancel();
+                    dialogs.Last().Dismiss();
                     return;
                 }
                 top.OnKeyDown(Keycode.Back, new KeyEvent(KeyEventActions.Down, Keycode.Back));
@@ -411,8 +401,6 @@ namespace Android.App
                 string line = tag + "/" + name + " " + view.GetType().Name;
                 if (text != null)
                     line += " " + text;
-                if (!view.Enabled)
-                    line += " disabled";
                 sb.AppendLine(line);
             }
             if (view is ViewGroup group)

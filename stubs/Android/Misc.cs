@@ -32,7 +32,6 @@ namespace Android.Net
         }
 
         public ConnectivityType Type { get; private set; }
-        public string TypeName => Type == ConnectivityType.Wifi ? "WIFI" : "MOBILE";
         /// <summary>For Wi-Fi the SSID in double quotes, as Android gives it.</summary>
         public string ExtraInfo { get; private set; }
         public bool IsConnected => true;
@@ -84,9 +83,6 @@ namespace Android.Util
 
         public static int Debug(string tag, string msg) => Write('D', tag, msg);
         public static int Debug(string tag, string format, params object[] args) => Write('D', tag, string.Format(format, args));
-        public static int Info(string tag, string msg) => Write('I', tag, msg);
-        public static int Warn(string tag, string msg) => Write('W', tag, msg);
-        public static int Error(string tag, string msg) => Write('E', tag, msg);
     }
 }
 
@@ -94,24 +90,16 @@ namespace Android.Graphics
 {
     public struct Color
     {
-        public Color(int r, int g, int b) : this(r, g, b, 255)
-        {
-        }
-
-        public Color(int r, int g, int b, int a)
+        public Color(int r, int g, int b)
         {
             R = (byte)r;
             G = (byte)g;
             B = (byte)b;
-            A = (byte)a;
         }
 
         public byte R { get; private set; }
         public byte G { get; private set; }
         public byte B { get; private set; }
-        public byte A { get; private set; }
-
-        public override string ToString() => "#" + A.ToString("X2") + R.ToString("X2") + G.ToString("X2") + B.ToString("X2");
     }
 
     public class Bitmap : Java.Lang.Object

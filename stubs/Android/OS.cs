@@ -27,7 +27,7 @@ namespace Android.OS
                 _map[key] = value;
         }
 
-        private T Get<T>(string key, T defaultValue)
+        internal T Get<T>(string key, T defaultValue)
         {
             lock (_map)
                 return _map.TryGetValue(key, out object v) && v is T t ? t : defaultValue;
@@ -45,23 +45,7 @@ namespace Android.OS
         }
 
         public void PutString(string key, string value) => Put(key, value);
-        public void PutInt(string key, int value) => Put(key, value);
-        public void PutBoolean(string key, bool value) => Put(key, value);
-        public void PutLong(string key, long value) => Put(key, value);
-
         public string GetString(string key) => Get<string>(key, null);
-        public string GetString(string key, string defaultValue) => Get(key, defaultValue);
-        public int GetInt(string key) => Get(key, 0);
-        public int GetInt(string key, int defaultValue) => Get(key, defaultValue);
-        public bool GetBoolean(string key) => Get(key, false);
-        public bool GetBoolean(string key, bool defaultValue) => Get(key, defaultValue);
-        public long GetLong(string key) => Get(key, 0L);
-
-        public bool ContainsKey(string key)
-        {
-            lock (_map)
-                return _map.ContainsKey(key);
-        }
     }
 
     public class Looper : Java.Lang.Object
@@ -72,10 +56,6 @@ namespace Android.OS
     /// <summary>Posts to the UI thread (the only looper there is).</summary>
     public class Handler : Java.Lang.Object
     {
-        public Handler()
-        {
-        }
-
         public Handler(Looper looper)
         {
         }
@@ -83,12 +63,6 @@ namespace Android.OS
         public bool Post(Action action)
         {
             AndroidHost.Post(action);
-            return true;
-        }
-
-        public bool PostDelayed(Action action, long delayMillis)
-        {
-            AndroidHost.PostDelayed(action, delayMillis);
             return true;
         }
     }
@@ -153,10 +127,6 @@ namespace Android.OS
         public class WakeLock : Java.Lang.Object
         {
             public void Acquire()
-            {
-            }
-
-            public void Release()
             {
             }
         }

@@ -66,16 +66,26 @@ namespace Android.App
             {
                 if (asm == own || asm.IsDynamic)
                     continue;
-                Type[] types;
-                try { types = asm.GetTypes(); }
-                catch (ReflectionTypeLoadException ex) { types = ex.Types.Where(t => t != null).ToArray(); }
-                foreach (Type t in types)
+                foreach (Type t in TypesOf(asm))
                 {
                     if (t.FullName != null && t.FullName.EndsWith(".Resource") && t.GetNestedType("Layout") != null)
                         return t;
                 }
             }
             return null;
+        }
+
+        /// <summary>The types of an assembly that load.</summary>
+        internal static Type[] TypesOf(Assembly asm)
+        {
+            try
+            {
+                return asm.GetTypes();
+            }
+            catch (ReflectionTypeLoadException ex)
+            {
+                return ex.Types.Where(t => t != null).ToArray();
+            }
         }
 
         private static void EnsureLoaded()
@@ -276,7 +286,6 @@ namespace Android.App
             else
                 view = new View(context);
 
-            view.XmlTag = tag;
             foreach (XAttribute a in element.Attributes())
                 view.XmlAttributes[a.Name.LocalName] = a.Value;
             view.ApplyXmlAttributes();
@@ -334,14 +343,14 @@ namespace Android.App
         #endregion
 
         #region Menus ***
-        public static void InflateMenu(int menuId, IMenu menu)
+        public static void InflateMenu(int menuId, MenuImpl menu)
         {
             XDocument doc = LoadXml("menu", menuId);
             foreach (XElement item in doc.Root.Descendants().Where(e => e.Name.LocalName == "item"))
             {
                 int id = ResolveRef(Attr(item, "id"));
                 string title = ResolveText(Attr(item, "title")) ?? string.Empty;
-                menu.Add(0, id, 0, title);
+                menu.Items.Add(new MenuItemImpl(id, title));
             }
         }
         #endregion

@@ -3,6 +3,7 @@
 // Android.Support.V4.Widget.DrawerLayout, Android.Support.V7.App (AppCompatActivity, ActionBar,
 // ActionBarDrawerToggle) and Android.Support.V7.Widget.Toolbar. Fragments run on the same machinery
 // as Android.App's (see Fragments.cs).
+using System;
 using System.Collections.Generic;
 using System.Linq;
 using Android.App;
@@ -25,41 +26,26 @@ namespace Android.Support.V4.App
         }
 
         public string Tag => _record.Tag;
-        public int Id => _record.ContainerId;
         public View View => _record.View;
         public FragmentActivity Activity => _record.Activity as FragmentActivity;
-        public Context Context => _record.Activity;
-        public bool IsAdded => _record.Added;
         public bool IsHidden => _record.Hidden;
         public bool IsVisible => _record.IsVisible;
-        public bool IsResumed => _record.State == FragState.Resumed;
         public FragmentManager FragmentManager => _record.Manager == null ? null : FragmentManager.For(_record.Manager);
-        public FragmentManager ChildFragmentManager => FragmentManager.For(_record.Child ?? (_record.Child = new FragmentManagerCore(null, this)));
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
         public virtual void OnViewCreated(View view, Bundle savedInstanceState) { }
-        public virtual void OnActivityCreated(Bundle savedInstanceState) { }
         public virtual void OnStart() { }
         public virtual void OnResume() { }
         public virtual void OnPause() { }
-        public virtual void OnStop() { }
-        public virtual void OnDestroyView() { }
-        public virtual void OnDestroy() { }
-        public virtual void OnHiddenChanged(bool hidden) { }
         public virtual void OnSaveInstanceState(Bundle outState) { }
 
         void IHostedFragment.DoCreate() => OnCreate(null);
         View IHostedFragment.DoCreateView(LayoutInflater inflater, ViewGroup container) => OnCreateView(inflater, container, null);
         void IHostedFragment.DoViewCreated(View view) => OnViewCreated(view, null);
-        void IHostedFragment.DoActivityCreated() => OnActivityCreated(null);
         void IHostedFragment.DoStart() => OnStart();
         void IHostedFragment.DoResume() => OnResume();
         void IHostedFragment.DoPause() => OnPause();
-        void IHostedFragment.DoStop() => OnStop();
-        void IHostedFragment.DoDestroyView() => OnDestroyView();
-        void IHostedFragment.DoDestroy() => OnDestroy();
-        void IHostedFragment.DoHiddenChanged(bool hidden) => OnHiddenChanged(hidden);
     }
 
     public class FragmentManager : Java.Lang.Object
@@ -79,8 +65,6 @@ namespace Android.Support.V4.App
 
         public FragmentTransaction BeginTransaction() => new FragmentTransaction(_core);
         public Fragment FindFragmentByTag(string tag) => (Fragment)_core.FindByTag(tag);
-        public int BackStackEntryCount => _core.BackStackCount;
-        public void ExecutePendingTransactions() => Android.App.AndroidHost.Invoke(_core.ExecutePending);
     }
 
     public class FragmentTransaction : Java.Lang.Object
@@ -94,23 +78,33 @@ namespace Android.Support.V4.App
             _t = core.Begin();
         }
 
-        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) { _core.AddOp(_t, "Add", fragment, containerViewId, tag); return this; }
-        public FragmentTransaction Add(int containerViewId, Fragment fragment) { _core.AddOp(_t, "Add", fragment, containerViewId); return this; }
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) { _core.AddOp(_t, "Replace", fragment, containerViewId, tag); return this; }
-        public FragmentTransaction Replace(int containerViewId, Fragment fragment) { _core.AddOp(_t, "Replace", fragment, containerViewId); return this; }
-        public FragmentTransaction Remove(Fragment fragment) { _core.AddOp(_t, "Remove", fragment); return this; }
-        public FragmentTransaction Hide(Fragment fragment) { _core.AddOp(_t, "Hide", fragment); return this; }
-        public FragmentTransaction Show(Fragment fragment) { _core.AddOp(_t, "Show", fragment); return this; }
-        public FragmentTransaction AddToBackStack(string name) { _t.AddToBackStack = true; return this; }
+        public FragmentTransaction Add(int containerViewId, Fragment fragment, string tag) => Op("Add", fragment, containerViewId, tag);
+        public FragmentTransaction Replace(int containerViewId, Fragment fragment, string tag) => Op("Replace", fragment, containerViewId, tag);
+        public FragmentTransaction Remove(Fragment fragment) => Op("Remove", fragment);
+        public FragmentTransaction Hide(Fragment fragment) => Op("Hide", fragment);
+        public FragmentTransaction Show(Fragment fragment) => Op("Show", fragment);
+        public FragmentTransaction AddToBackStack(string name) => With(() => _t.AddToBackStack = true);
         public int Commit() => _core.Commit(_t);
         public int CommitAllowingStateLoss() => _core.Commit(_t);
+
+        private FragmentTransaction Op(string kind, Fragment fragment, int containerViewId = 0, string tag = null)
+        {
+            _core.AddOp(_t, kind, fragment, containerViewId, tag);
+            return this;
+        }
+
+        private FragmentTransaction With(Action set)
+        {
+            set();
+            return this;
+        }
     }
 
     public class FragmentActivity : Activity
     {
         private FragmentManagerCore _supportFragments;
 
-        private FragmentManagerCore SupportFragments => _supportFragments ?? (_supportFragments = new FragmentManagerCore(this, null));
+        private FragmentManagerCore SupportFragments => _supportFragments ?? (_supportFragments = new FragmentManagerCore(this));
 
         public FragmentManager SupportFragmentManager => Android.Support.V4.App.FragmentManager.For(SupportFragments);
 
@@ -142,7 +136,6 @@ namespace Android.Support.V4.Widget
             void OnDrawerClosed(View drawerView);
             void OnDrawerOpened(View drawerView);
             void OnDrawerSlide(View drawerView, float slideOffset);
-            void OnDrawerStateChanged(int newState);
         }
 
         private readonly List<IDrawerListener> _listeners = new List<IDrawerListener>();
@@ -168,11 +161,6 @@ namespace Android.Support.V4.Widget
         }
 
         public bool IsDrawerOpen(int gravity) => IsOpen;
-
-        public void OpenDrawer(int gravity)
-        {
-            SetOpen(true);
-        }
 
         public void CloseDrawers()
         {
@@ -227,7 +215,11 @@ namespace Android.Support.V7.App
         public string Title
         {
             get { return _toolbar?.Title; }
-            set { if (_toolbar != null) _toolbar.Title = value; }
+            set
+            {
+                if (_toolbar != null)
+                    _toolbar.Title = value;
+            }
         }
 
         public void SetTitle(int resId)
@@ -254,7 +246,6 @@ namespace Android.Support.V7.App
         public virtual void OnDrawerOpened(View drawerView) { }
         public virtual void OnDrawerClosed(View drawerView) { }
         public virtual void OnDrawerSlide(View drawerView, float slideOffset) { }
-        public virtual void OnDrawerStateChanged(int newState) { }
 
         public void SyncState()
         {

@@ -6,7 +6,6 @@ using System.Collections.Generic;
 using System.Linq;
 using Android.App;
 using Android.Content;
-using Android.Content.Res;
 using Android.Graphics;
 
 namespace Android.Views
@@ -18,45 +17,38 @@ namespace Android.Views
         Gone = 8
     }
 
-    public interface IViewParent
-    {
-    }
-
     public class View : Java.Lang.Object
     {
         #region Listener types (as Xamarin nests them) ***
-        public interface IOnClickListener
-        {
-            void OnClick(View v);
-        }
-
         public interface IOnLongClickListener
         {
             bool OnLongClick(View v);
         }
 
-        public interface IOnTouchListener
-        {
-            bool OnTouch(View v, MotionEvent e);
-        }
-
         public class LongClickEventArgs : EventArgs
         {
-            public LongClickEventArgs(bool handled) { Handled = handled; }
+            public LongClickEventArgs(bool handled)
+            {
+                Handled = handled;
+            }
+
             public bool Handled { get; set; }
         }
 
         public class TouchEventArgs : EventArgs
         {
-            public TouchEventArgs(bool handled, MotionEvent e) { Handled = handled; Event = e; }
+            public TouchEventArgs(bool handled, MotionEvent e)
+            {
+                Handled = handled;
+                Event = e;
+            }
+
             public bool Handled { get; set; }
             public MotionEvent Event { get; private set; }
         }
         #endregion
 
-        private IOnClickListener _clickListener;
         private IOnLongClickListener _longClickListener;
-        private IOnTouchListener _touchListener;
         private EventHandler _click;
         private EventHandler<LongClickEventArgs> _longClick;
         private EventHandler<TouchEventArgs> _touch;
@@ -70,23 +62,14 @@ namespace Android.Views
         public int Id { get; set; }
         public object Tag { get; set; }
         public ViewStates Visibility { get; set; } = ViewStates.Visible;
-        public bool Enabled { get; set; } = true;
         public bool Clickable { get; set; }
-        public bool LongClickable { get; set; }
-        public float Alpha { get; set; } = 1f;
         public float ScaleX { get; set; } = 1f;
         public float ScaleY { get; set; } = 1f;
         public bool Selected { get; set; }
-        public IViewParent Parent => ParentGroup;
-        public Resources Resources => Context?.Resources;
-
-        /// <summary>Drawable resource given by android:background or SetBackgroundResource.</summary>
-        public int BackgroundResourceId { get; private set; }
         public Color? BackgroundColor { get; private set; }
 
         #region Stand-in internals ***
         internal ViewGroup ParentGroup;
-        internal string XmlTag;
         internal readonly Dictionary<string, string> XmlAttributes = new Dictionary<string, string>();
         /// <summary>The fragment whose root view this is (set by the fragment manager).</summary>
         internal IHostedFragment HostFragment;
@@ -95,8 +78,6 @@ namespace Android.Views
         {
             if (XmlAttributes.TryGetValue("id", out string id))
                 Id = ResourceTable.ResolveRef(id);
-            if (XmlAttributes.TryGetValue("background", out string bg) && bg.StartsWith("@drawable/"))
-                BackgroundResourceId = ResourceTable.ResolveRef(bg);
             if (XmlAttributes.TryGetValue("visibility", out string vis))
                 Visibility = vis == "gone" ? ViewStates.Gone : vis == "invisible" ? ViewStates.Invisible : ViewStates.Visible;
             if (XmlAttributes.TryGetValue("clickable", out string c))
@@ -144,7 +125,7 @@ namespace Android.Views
 
         public event EventHandler<LongClickEventArgs> LongClick
         {
-            add { _longClick += value; LongClickable = true; }
+            add { _longClick += value; }
             remove { _longClick -= value; }
         }
 
@@ -154,40 +135,17 @@ namespace Android.Views
             remove { _touch -= value; }
         }
 
-        public void SetOnClickListener(IOnClickListener listener)
-        {
-            _clickListener = listener;
-            Clickable = true;
-        }
-
         public void SetOnLongClickListener(IOnLongClickListener listener)
         {
             _longClickListener = listener;
-            LongClickable = true;
         }
 
-        public void SetOnTouchListener(IOnTouchListener listener)
-        {
-            _touchListener = listener;
-        }
+        internal bool HasLongClickHandlers => _longClick != null || _longClickListener != null;
 
-        public bool HasClickHandlers => _click != null || _clickListener != null;
-        public bool HasLongClickHandlers => _longClick != null || _longClickListener != null;
-
-        public virtual bool PerformClick()
+        public bool PerformClick()
         {
-            bool handled = false;
-            if (_clickListener != null)
-            {
-                _clickListener.OnClick(this);
-                handled = true;
-            }
-            if (_click != null)
-            {
-                _click(this, EventArgs.Empty);
-                handled = true;
-            }
-            return handled;
+            _click?.Invoke(this, EventArgs.Empty);
+            return _click != null;
         }
 
         public bool PerformLongClick()
@@ -211,21 +169,16 @@ namespace Android.Views
         /// </summary>
         public bool DispatchTouch(MotionEventActions action)
         {
-            if (!Enabled)
-                return Clickable;
-            var e = new MotionEvent(action);
             bool handled = false;
-            if (_touchListener != null)
-                handled = _touchListener.OnTouch(this, e);
-            if (!handled && _touch != null)
+            if (_touch != null)
             {
-                var args = new TouchEventArgs(true, e);
+                var args = new TouchEventArgs(true, new MotionEvent(action));
                 _touch(this, args);
                 handled = args.Handled;
             }
             if (handled)
                 return true;
-            bool clickable = Clickable || LongClickable || HasClickHandlers;
+            bool clickable = Clickable || HasLongClickHandlers;
             if (clickable && action == MotionEventActions.Up)
                 PerformClick();
             return clickable;
@@ -250,7 +203,7 @@ namespace Android.Views
         {
             for (View v = this; v != null; v = v.ParentGroup)
             {
-                if (v.HasLongClickHandlers && v.Enabled)
+                if (v.HasLongClickHandlers)
                     return v.PerformLongClick();
             }
             return false;
@@ -258,18 +211,6 @@ namespace Android.Views
         #endregion
 
         #region Drawing and layout (state only) ***
-        public bool Post(Action action)
-        {
-            AndroidHost.Post(action);
-            return true;
-        }
-
-        public bool PostDelayed(Action action, long delayMillis)
-        {
-            AndroidHost.PostDelayed(action, delayMillis);
-            return true;
-        }
-
         public void BringToFront()
         {
             ParentGroup?.MoveToFront(this);
@@ -280,30 +221,10 @@ namespace Android.Views
             BackgroundColor = color;
         }
 
-        public void SetBackgroundResource(int resid)
-        {
-            BackgroundResourceId = resid;
-        }
-
-        public void Invalidate()
-        {
-        }
-
-        public void RequestLayout()
-        {
-        }
-
-        public void StartAnimation(Android.Views.Animations.Animation animation)
-        {
-        }
-
-        public void ClearAnimation()
-        {
-        }
         #endregion
     }
 
-    public class ViewGroup : View, IViewParent
+    public class ViewGroup : View
     {
         internal readonly List<View> Children = new List<View>();
 
@@ -311,36 +232,21 @@ namespace Android.Views
         {
         }
 
-        public int ChildCount => Children.Count;
-
-        public View GetChildAt(int index)
-        {
-            return index >= 0 && index < Children.Count ? Children[index] : null;
-        }
-
-        public virtual void AddView(View child)
-        {
-            AddView(child, -1);
-        }
-
-        public virtual void AddView(View child, int index)
+        internal void AddView(View child)
         {
             if (child.ParentGroup != null)
                 throw new Java.Lang.IllegalStateException("The specified child already has a parent.");
             child.ParentGroup = this;
-            if (index < 0 || index > Children.Count)
-                Children.Add(child);
-            else
-                Children.Insert(index, child);
+            Children.Add(child);
         }
 
-        public virtual void RemoveView(View child)
+        internal void RemoveView(View child)
         {
             if (Children.Remove(child))
                 child.ParentGroup = null;
         }
 
-        public virtual void RemoveAllViews()
+        internal void RemoveAllViews()
         {
             foreach (View child in Children)
                 child.ParentGroup = null;
@@ -390,17 +296,10 @@ namespace Android.Views
     public interface IMenuItem
     {
         int ItemId { get; }
-        string TitleFormatted { get; }
-        IMenuItem SetVisible(bool visible);
-        bool IsVisible { get; }
     }
 
     public interface IMenu
     {
-        IMenuItem Add(int groupId, int itemId, int order, string title);
-        IMenuItem FindItem(int id);
-        IMenuItem GetItem(int index);
-        int Size();
     }
 
     public class MenuInflater : Java.Lang.Object
@@ -411,7 +310,7 @@ namespace Android.Views
 
         public void Inflate(int menuRes, IMenu menu)
         {
-            ResourceTable.InflateMenu(menuRes, menu);
+            ResourceTable.InflateMenu(menuRes, (MenuImpl)menu);
         }
     }
 
@@ -420,16 +319,7 @@ namespace Android.Views
     {
         internal readonly List<MenuItemImpl> Items = new List<MenuItemImpl>();
 
-        public IMenuItem Add(int groupId, int itemId, int order, string title)
-        {
-            var item = new MenuItemImpl(itemId, title);
-            Items.Add(item);
-            return item;
-        }
-
-        public IMenuItem FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
-        public IMenuItem GetItem(int index) => Items[index];
-        public int Size() => Items.Count;
+        public MenuItemImpl FindItem(int id) => Items.FirstOrDefault(i => i.ItemId == id);
     }
 
     internal class MenuItemImpl : Java.Lang.Object, IMenuItem
@@ -437,18 +327,11 @@ namespace Android.Views
         public MenuItemImpl(int id, string title)
         {
             ItemId = id;
-            TitleFormatted = title;
+            Title = title;
         }
 
         public int ItemId { get; private set; }
-        public string TitleFormatted { get; private set; }
-        public bool IsVisible { get; private set; } = true;
-
-        public IMenuItem SetVisible(bool visible)
-        {
-            IsVisible = visible;
-            return this;
-        }
+        public string Title { get; private set; }
     }
     #endregion
 
@@ -458,8 +341,6 @@ namespace Android.Views
     {
         Down = 0,
         Up = 1,
-        Move = 2,
-        Cancel = 3,
         Mask = 255
     }
 
@@ -499,19 +380,14 @@ namespace Android.Views
     [Flags]
     public enum GravityFlags
     {
-        Left = 3,
-        Right = 5,
-        Start = 8388611,
-        End = 8388613
+        Left = 3
     }
     #endregion
 }
 
 namespace Android.Views.Animations
 {
-    public class Animation : Java.Lang.Object
-    {
-    }
+    internal static class NamespaceMarker { }
 }
 
 namespace Android.Views.InputMethods
