@@ -156,6 +156,7 @@ namespace ixraLix
                 XmlNodeList _templateItemsNodeList = _templateXmlDoc.SelectNodes("SABRE_DASHBOARD_TEMPLATE/TEMPLATE_ITEM");
 
                 // Process
+                act_dashboard.dashLayoutList.Clear();
                 foreach (XmlNode _node in _templateItemsNodeList)
                 {
                     // Create Layout Object
