@@ -287,12 +287,12 @@ namespace ixraLix
                         deviceType = "TELEVISION";
                         buttonType = "TV";
                         break;
-                    // The second television uses guid 2. Its buttonType is also TV, so both
-                    // television remotes build identical child tags, such as VOLUME_UP_BUTTONTV.
+                    // The second television uses guid 2. Its buttonType is TVB, so its child tags,
+                    // such as VOLUME_UP_BUTTONTVB, differ from the first television's.
                     case "REMOTE_CONTROL_TV_B":
                         deviceId = "2";
                         deviceType = "TELEVISION";
-                        buttonType = "TV";
+                        buttonType = "TVB";
                         break;
                     // No deviceId is set for this or the other non-television tags; the guid
                     // filter in the device loop applies only to TELEVISION, so every configured
@@ -751,8 +751,8 @@ namespace ixraLix
                                                 }//else
 
                                                 // For a television remote this tag is
-                                                // CHANNEL_UP_BUTTONTV, the same for both television
-                                                // tags.
+                                                // CHANNEL_UP_BUTTONTV, or CHANNEL_UP_BUTTONTVB for
+                                                // the second television.
                                                 if (fm.FindFragmentByTag("CHANNEL_UP_BUTTON" + buttonType) == null)
                                                 {
                                                     Bundle bundle = new Bundle();
