@@ -190,6 +190,10 @@ namespace ixraLix
                                             _theDialog.Show();                                                                                          
                                         });
                                     }
+                                    else
+                                    {
+                                        continue;   // no activity to show it on (cl_alarmReceiver's check): leave it ACTIVE for th_alarmMonitor
+                                    }
                                 }
 
                                 _alarm.alarm_status = "PROCESSING";
