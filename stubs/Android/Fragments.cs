@@ -3,7 +3,7 @@
 // on the UI thread after Commit, and each added fragment follows its activity's lifecycle: create,
 // create view (placed into the container found by id in the activity's views), view created,
 // start, resume, and back down. Hidden fragments keep their state (they still resume), only their
-// view is Gone.
+// view is Gone. A fragment's child manager finds containers in that fragment's view and follows its state.
 using System;
 using System.Collections.Generic;
 using System.Linq;
@@ -44,6 +44,7 @@ namespace Android.App
         public ViewGroup Container;
         public Bundle Arguments;
         public FragmentManagerCore Manager;
+        public FragmentManagerCore Children;
 
         public Activity Activity => Manager?.Activity;
 
@@ -70,15 +71,17 @@ namespace Android.App
         }
 
         private readonly Activity _activity;
+        private readonly IHostedFragment _parent;
         private readonly List<IHostedFragment> _added = new List<IHostedFragment>();
         private readonly List<Transaction> _pending = new List<Transaction>();
         private readonly List<Transaction> _backStack = new List<Transaction>();
         /// <summary>The typed FragmentManager that wraps this core (one per core).</summary>
         public object Wrapper;
 
-        public FragmentManagerCore(Activity activity)
+        public FragmentManagerCore(Activity activity, IHostedFragment parent = null)
         {
             _activity = activity;
+            _parent = parent;
         }
 
         public Activity Activity => _activity;
@@ -171,7 +174,7 @@ namespace Android.App
             r.Added = true;
             lock (_added)
                 _added.Add(f);
-            MoveTo(f, _activity.FragmentHostState);
+            MoveTo(f, _parent?.Record.State ?? _activity.FragmentHostState);
         }
 
         private void Remove(IHostedFragment f)
@@ -285,6 +288,7 @@ namespace Android.App
                         break;
                 }
             }
+            r.Children?.DispatchState(r.State);
         }
 
         private void CreateView(IHostedFragment f)
@@ -293,7 +297,7 @@ namespace Android.App
             ViewGroup container = null;
             if (r.ContainerId != 0)
             {
-                container = _activity.ContentRoot.FindViewById(r.ContainerId) as ViewGroup;
+                container = (_parent?.Record.View ?? _activity.ContentRoot).FindViewById(r.ContainerId) as ViewGroup;
                 if (container == null)
                     Console.Error.WriteLine("FragmentManager: no view found for id " + ResourceTable.NameOf(r.ContainerId) + " for fragment " + f.GetType().Name + " (" + r.Tag + ")");
             }

@@ -31,6 +31,7 @@ namespace Android.Support.V4.App
         public bool IsHidden => _record.Hidden;
         public bool IsVisible => _record.IsVisible;
         public FragmentManager FragmentManager => _record.Manager == null ? null : FragmentManager.For(_record.Manager);
+        public FragmentManager ChildFragmentManager => FragmentManager.For(_record.Children ?? (_record.Children = new FragmentManagerCore(_record.Activity, this)));
 
         public virtual void OnCreate(Bundle savedInstanceState) { }
         public virtual View OnCreateView(LayoutInflater inflater, ViewGroup container, Bundle savedInstanceState) => null;
