@@ -166,7 +166,7 @@ namespace ixraLix
 
 		private void InitMapFragment()
 		{
-			_mapFragment = FragmentManager.FindFragmentByTag("mapfull") as SupportMapFragment;
+			_mapFragment = ChildFragmentManager.FindFragmentByTag("mapfull") as SupportMapFragment;
 			if (_mapFragment == null)
 			{
 				GoogleMapOptions mapOptions = new GoogleMapOptions()
@@ -175,7 +175,7 @@ namespace ixraLix
 					.InvokeMapToolbarEnabled(true)
 					.InvokeCompassEnabled(true);
 
-				Android.Support.V4.App.FragmentTransaction fragTx = FragmentManager.BeginTransaction();
+				Android.Support.V4.App.FragmentTransaction fragTx = ChildFragmentManager.BeginTransaction();
 				_mapFragment = SupportMapFragment.NewInstance(mapOptions);
 				fragTx.Add(Resource.Id.widget_location_map_fullscreen_frame, _mapFragment, "mapfull");
 				fragTx.Commit();
@@ -188,7 +188,7 @@ namespace ixraLix
 					.InvokeMapToolbarEnabled(true)
 					.InvokeCompassEnabled(true);
 
-				Android.Support.V4.App.FragmentTransaction fragTx = FragmentManager.BeginTransaction();
+				Android.Support.V4.App.FragmentTransaction fragTx = ChildFragmentManager.BeginTransaction();
 				_mapFragment = SupportMapFragment.NewInstance(mapOptions);
 				fragTx.Replace(Resource.Id.widget_location_map_fullscreen_frame, _mapFragment, "mapfull");
 				fragTx.Commit();
