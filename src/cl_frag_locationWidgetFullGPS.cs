@@ -162,7 +162,7 @@ namespace ixraLix
 							}
 
 							string _footerValue1Text_display = string.Empty;
-							if (gps_sats != null)
+							if (!string.IsNullOrEmpty(gps_sats))
 							{
 								_footerValue1Text_display = Convert.ToInt32(gps_sats).ToString();
 							}
