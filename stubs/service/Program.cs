@@ -33,18 +33,8 @@ namespace SabreServiceStandIn
             string[] hp = node.Split(':');
             var service = new SabreService(hp[0], int.Parse(hp[1]), pushPort);
 
-            var listener = new HttpListener();
-            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
-            listener.Start();
+            Listen(port, service);
             Console.WriteLine("[service] listening on http://127.0.0.1:" + port + "/ (SOAP on POST, weather on GET /data/2.5/weather); node " + node + "; push to 127.0.0.1:" + pushPort);
-            new Thread(() =>
-            {
-                while (true)
-                {
-                    var ctx = listener.GetContext();
-                    ThreadPool.QueueUserWorkItem(_ => Handle(service, ctx));
-                }
-            }) { IsBackground = true }.Start();
 
             // Typed commands; with stdin closed (background use) the service keeps running.
             string line;
@@ -70,6 +60,22 @@ namespace SabreServiceStandIn
             }
             Thread.Sleep(Timeout.Infinite);
             return 0;
+        }
+
+        /// <summary>Starts the HTTP part (SOAP and weather) on 127.0.0.1:port, served on a background thread.</summary>
+        public static void Listen(int port, SabreService service)
+        {
+            var listener = new HttpListener();
+            listener.Prefixes.Add("http://127.0.0.1:" + port + "/");
+            listener.Start();
+            new Thread(() =>
+            {
+                while (true)
+                {
+                    var ctx = listener.GetContext();
+                    ThreadPool.QueueUserWorkItem(_ => Handle(service, ctx));
+                }
+            }) { IsBackground = true }.Start();
         }
 
         static void Handle(SabreService service, HttpListenerContext ctx)
