@@ -385,7 +385,7 @@ namespace ixraLix
                 if (_nodeIP.Length > 0)
                 {
 
-                    if (_switchState == false)
+                    if (_touchType == "DOWN")
                     {
                         Activity.RunOnUiThread(() => {
                             _footer_text.Text = "CURRENTLY: ON";
