@@ -454,6 +454,14 @@ namespace ixraLix
                     case "CANCEL_ALARM":
                         act_dashboard.remoteCommandUserMessage = "Alarm Canceled OK";
                         break;
+
+                    case "LIRC_COMMAND":
+                        act_dashboard.remoteCommandUserMessage = _TCP_CMD_STRUCT_PARAM.component_type + " " + _TCP_CMD_STRUCT_PARAM.component_name + " sent OK";
+                        break;
+
+                    case "EXECUTE_NODE_RESTART":
+                        act_dashboard.remoteCommandUserMessage = "Node Restart OK";
+                        break;
                 }
 
                 _result.result = "OK";
