@@ -162,7 +162,7 @@ namespace ixraLix
             {
                 cl_genFunctions _generalOBJ = new cl_genFunctions();
 
-                if (act_dashboard.remoteAccessRegistrationGUID.Length > 0)
+                if (act_dashboard.remoteAccessRegistrationGUID != null && act_dashboard.remoteAccessRegistrationGUID.Length > 0)
                 {
                     AlertDialog.Builder _configureRemote = new AlertDialog.Builder(Activity);
                     _configureRemote.SetTitle("Remote Access Setup - Already Completed");
