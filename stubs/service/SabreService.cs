@@ -217,11 +217,11 @@ namespace SabreServiceStandIn
             ThreadPool.QueueUserWorkItem(_ => Push("SABRE_COMMAND_RESPONSE", "SABRE COMMAND RESPONSE", guid));
         }
 
-        /// <summary>Sends an ALARM or ALERT push in the body format cl_notification.notification_bodyParser reads.</summary>
-        public void SendAlarm(string type, string nodeGuid, string text)
+        /// <summary>Sends an ALARM or ALERT push in the body format cl_notification.notification_bodyParser reads (a new alarm guid unless one of the node's is given).</summary>
+        public void SendAlarm(string type, string nodeGuid, string text, string alarmGuid = null)
         {
             text = text.Replace('|', '/').Replace(':', ' ');   // the body's separators
-            string body = "ND:" + Encrypt(nodeGuid, PushPassword, PushSalt) + "|NG:" + Guid.NewGuid() + "|NN:" + text + "|NS:ACTIVE|NT:" + type + "|NI:NODE";
+            string body = "ND:" + Encrypt(nodeGuid, PushPassword, PushSalt) + "|NG:" + (alarmGuid ?? Guid.NewGuid().ToString()) + "|NN:" + text + "|NS:ACTIVE|NT:" + type + "|NI:NODE";
             Push("SABRE_" + type, "SABRE " + type, body);
         }
 
