@@ -106,6 +106,7 @@ namespace Firebase.Messaging
     public class FirebaseMessagingService : Service
     {
         private static readonly object _deliverLock = new object();
+        private static int _trayId = 900000;
 
         public virtual void OnMessageReceived(RemoteMessage message)
         {
@@ -113,12 +114,29 @@ namespace Firebase.Messaging
 
         public override IBinder OnBind(Intent intent) => null;
 
-        /// <summary>Delivers a push (its data) to the app's messaging service, on the caller's thread.</summary>
+        /// <summary>
+        /// Delivers a push (its data) to the app's messaging service, on the caller's thread. With
+        /// the app not in front the tray shows it instead, as Firebase does for a message that
+        /// carries a notification (title TTL, text BDY); its tap opens the launcher with the data.
+        /// </summary>
         public static void Deliver(IDictionary<string, string> data)
         {
             data.TryGetValue("TAG", out string tag);
             data.TryGetValue("TTL", out string title);
             AndroidHost.Print("push", tag + " \"" + title + "\"");
+            Activity top = AndroidHost.TopActivity;
+            if (top == null || top.Life != ActivityLife.Resumed)
+            {
+                Context context = Application.Context;
+                Intent intent = context.PackageManager.GetLaunchIntentForPackage(null);
+                foreach (var kv in data)
+                    intent.PutExtra(kv.Key, kv.Value);
+                data.TryGetValue("BDY", out string body);
+                Notification tray = new Notification.Builder(context).SetContentTitle(title).SetContentText(body).SetAutoCancel(true)
+                    .SetContentIntent(PendingIntent.GetActivity(context, 0, intent, PendingIntentFlags.OneShot)).Build();
+                NotificationManager.FromContext(context).Notify(System.Threading.Interlocked.Increment(ref _trayId), tray);
+                return;
+            }
             FirebaseMessagingService service = Firebase.AppServices.Get<FirebaseMessagingService>();
             lock (_deliverLock)
                 service?.OnMessageReceived(new RemoteMessage(new Dictionary<string, string>(data)));
