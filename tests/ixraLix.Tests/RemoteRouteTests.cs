@@ -27,7 +27,7 @@ namespace ixraLix.Tests
             // starts when FIREBASE_PUSH_PORT is set, which the fixture's start did not have.
             Environment.SetEnvironmentVariable("SABRE_WS_URL", "http://127.0.0.1:" + WsPort + "/sabre_service.svc/soap");
             Service = new SabreService("127.0.0.1", SabreNode.TcpPort, PushPort);
-            SabreServiceStandIn.Program.Listen(Service, WsPort);
+            SabreServiceStandIn.Program.Listen(WsPort, Service);
             FirebaseMessagingService.StartPushListener(PushPort);
         }
 
