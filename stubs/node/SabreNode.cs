@@ -29,6 +29,8 @@ namespace SabreNodeStandIn
         public string Guid, Name, Address = "127.0.0.1";
         public int BroadcastSeconds = 3;
         public bool Quiet;
+        /// <summary>A stopped node is as one switched off: no broadcasts, connections closed unanswered.</summary>
+        public volatile bool Stopped;
         public Action<string> Log = Console.WriteLine;
 
         readonly object _lock = new object();
@@ -109,7 +111,7 @@ namespace SabreNodeStandIn
         {
             var listener = new TcpListener(IPAddress.Loopback, TcpPort);
             listener.Start();
-            new Thread(() => { while (true) { var c = listener.AcceptTcpClient(); ThreadPool.QueueUserWorkItem(_ => Serve(c)); } }) { IsBackground = true }.Start();
+            new Thread(() => { while (true) { var c = listener.AcceptTcpClient(); if (Stopped) c.Close(); else ThreadPool.QueueUserWorkItem(_ => Serve(c)); } }) { IsBackground = true }.Start();
         }
 
         void Serve(TcpClient client)
@@ -355,7 +357,7 @@ namespace SabreNodeStandIn
             {
                 while (true)
                 {
-                    foreach (var message in Broadcasts())
+                    foreach (var message in Stopped ? new List<string>() : Broadcasts())
                     {
                         var bytes = Encoding.UTF8.GetBytes(message);
                         try { udp.Send(bytes, bytes.Length, target); } catch (SocketException) { }
