@@ -93,10 +93,11 @@ namespace Android.App
             {
                 if (_uiThread != null)
                     return;
-                // The app runs a dozen sleeping loops on pool threads at once; a pool that starts
-                // them all at once (as the device's does) keeps them from starving each other.
+                // The app runs some 80 sleeping loops on pool threads at once (its own and one a
+                // widget); a pool that starts them all at once (as the device's does) keeps them
+                // from starving each other and the tasks they start.
                 ThreadPool.GetMinThreads(out int workers, out int io);
-                ThreadPool.SetMinThreads(Math.Max(workers, 64), io);
+                ThreadPool.SetMinThreads(Math.Max(workers, 256), io);
                 _uiThread = new Thread(UiLoop) { IsBackground = true, Name = "main" };
                 _uiThread.Start();
                 string port = Environment.GetEnvironmentVariable("FIREBASE_PUSH_PORT");
