@@ -206,6 +206,30 @@ namespace ixraLix.Tests
         }
 
         [Fact]
+        public void TilesFollowTheNodeAgainAfterTheAppWasInTheBackground()
+        {
+            SabreNodeStandIn.SabreNode n = AppFixture.Node;
+            double temp = n.TempC;
+            int tank = n.Tanks[0];
+            try
+            {
+                // long enough for every tile's loop to end
+                _app.Run("home");
+                Thread.Sleep(3000);
+                _app.Run("open");
+                n.Change(() => { n.TempC = 28.5; n.Tanks[0] = tank == 25 ? 50 : 25; });
+                Assert.True(AppFixture.WaitFor(() => Shows("db3/text_value TextView \"28.5\""), 10), _app.Dump());
+                _app.Run("item dash_left_drawer 3");
+                Assert.True(AppFixture.WaitFor(() => Shows("tank_0/tankWid_BAR_FragImage ImageView image=switch_BAR_0" + (tank == 25 ? "200" : "100")), 10), _app.Dump());
+            }
+            finally
+            {
+                n.Change(() => { n.TempC = temp; n.Tanks[0] = tank; });
+                _app.Run("item dash_left_drawer 0");
+            }
+        }
+
+        [Fact]
         public void ConfigUpdateFetchesOnlyForANewerStampAndKeepsTheFileWhenTheNodeDoesNotAnswer()
         {
             var settings = new cl_settings_io();
