@@ -30,6 +30,7 @@ namespace ixraLix.Tests
         {
             Program.Listen(WeatherPort, new SabreService("127.0.0.1", 44669, 44670));
             Environment.SetEnvironmentVariable("SABRE_WEATHER_URL", "http://127.0.0.1:" + WeatherPort + "/data/2.5/weather");
+            Environment.SetEnvironmentVariable("SABRE_WS_URL", "http://127.0.0.1:" + WeatherPort + "/sabre_service.svc/soap");
         }
 
         [Fact]
