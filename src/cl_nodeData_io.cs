@@ -362,16 +362,6 @@ namespace ixraLix
                             _nodeData.node_status = string.Empty;
                         }
 
-                        System.Xml.XmlNode LC_registration = xml_doc.SelectSingleNode("SABRE_NODE_DATA/NODE_DATA/REGISTRATION");
-                        if (LC_registration != null)
-                        {
-                            _nodeData.node_name = LC_registration.InnerXml;
-                        }
-                        else
-                        {
-                            _nodeData.node_name = string.Empty;
-                        }
-
                         System.Xml.XmlNode LC_lastUpdated = xml_doc.SelectSingleNode("SABRE_NODE_DATA/NODE_DATA/LAST_UPDATED");
                         if (LC_lastUpdated != null)
                         {

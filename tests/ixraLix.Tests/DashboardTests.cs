@@ -102,7 +102,7 @@ namespace ixraLix.Tests
             try
             {
                 n.Change(() => n.TempC = 19.5);
-                Assert.True(AppFixture.WaitFor(() => Live()?.node_temperatureData.temp_c == "19.5", 10));
+                Assert.True(AppFixture.WaitFor(() => Live()?.node_temperatureData.temp_c == "19.5" && Live().node_name == n.Name, 10));
                 _app.Run("home");
                 Assert.True(AppFixture.WaitFor(() => Read(DataFile).Contains("<TEMP_C>19.5</TEMP_C>"), 10), Read(DataFile));
                 _app.Run("open");
@@ -121,6 +121,13 @@ namespace ixraLix.Tests
                 Assert.Equal("20.5", Live().node_temperatureData.temp_c);
                 Assert.True(Live().node_relaysState.relay3);
                 Assert.Equal("127.0.0.1", Live().node_networkAddress);
+                Assert.Equal(n.Name, Live().node_name);
+
+                // and saved again with its name while the node is still silent
+                File.Delete(DataFile);
+                _app.Run("home");
+                Assert.True(AppFixture.WaitFor(() => Read(DataFile).Contains("<NAME>" + n.Name + "</NAME>"), 10), Read(DataFile));
+                _app.Run("open");
             }
             finally
             {
