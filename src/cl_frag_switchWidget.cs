@@ -159,6 +159,7 @@ namespace ixraLix
                         break;
 
                     case MotionEventActions.Up:
+                    case MotionEventActions.Cancel:
                         act_dashboard.momentarySwitch_inProgress = false;
                         process_touch(_item_type, "UP");
                         break;

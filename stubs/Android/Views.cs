@@ -341,6 +341,7 @@ namespace Android.Views
     {
         Down = 0,
         Up = 1,
+        Cancel = 3,
         Mask = 255
     }
 

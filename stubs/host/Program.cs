@@ -1,7 +1,7 @@
 // Stand-in for Android's launcher and the user's hands: it reads the app's manifest, starts the
 // launcher activity on the Android stand-in (stubs/Android) and runs its lifecycle, then reads one
 // typed command a line from stdin and does it on the UI thread:
-//   dump | click <tag>/<id> | longclick <tag>/<id> | touch <tag>/<id> down|up | item <id> <position> |
+//   dump | click <tag>/<id> | longclick <tag>/<id> | touch <tag>/<id> down|up|cancel | item <id> <position> |
 //   menu <id> | dialog <button text> | back | home | open | notifications | notification <n> |
 //   network wifi <ssid>|mobile|none | wait <seconds> | quit
 // <tag> is the tag of the fragment holding the view ("-" for the activity, "dialog" for the top
@@ -79,7 +79,7 @@ namespace ixraLix.Host
                 case "dump": Console.WriteLine(AndroidHost.Dump()); break;
                 case "click": done = AndroidHost.Invoke(() => view.Tap()); break;
                 case "longclick": done = AndroidHost.Invoke(() => view.LongPress()); break;
-                case "touch": done = AndroidHost.Invoke(() => view.DispatchTouch(p[2] == "down" ? MotionEventActions.Down : MotionEventActions.Up)); break;
+                case "touch": done = AndroidHost.Invoke(() => view.DispatchTouch(p[2] == "down" ? MotionEventActions.Down : p[2] == "cancel" ? MotionEventActions.Cancel : MotionEventActions.Up)); break;
                 case "item": done = AndroidHost.ClickItem("-", p[1], int.Parse(p[2])); break;
                 case "menu": done = AndroidHost.SelectMenuItem(p[1]); break;
                 case "dialog": done = AndroidHost.PressDialogButton(line.Trim().Substring(7)); break;

@@ -98,9 +98,18 @@ namespace ixraLix.Tests
                 _app.Run("touch SWITCHB_12/image_dashboardIconWidget_item up");
                 Assert.True(AppFixture.WaitFor(() => !Relay(12), 10));
                 Assert.False(act_dashboard.momentarySwitch_inProgress);
+
+                // a press that a parent view takes over (a scroll) ends in a cancel, not a release
+                _app.Run("touch SWITCHB_12/image_dashboardIconWidget_item down");
+                Assert.True(AppFixture.WaitFor(() => Relay(12), 10));
+                _app.Run("touch SWITCHB_12/image_dashboardIconWidget_item cancel");
+                Assert.True(AppFixture.WaitFor(() => !Relay(12), 10));
+                Assert.False(act_dashboard.momentarySwitch_inProgress);
             }
             finally
             {
+                act_dashboard.momentarySwitch_inProgress = false;
+                Node.Change(() => Array.Clear(Node.Relays));
                 _app.Run("item dash_left_drawer 0");
             }
         }
