@@ -386,6 +386,8 @@ namespace ixraLix
                 if (_nodeIP.Length > 0)
                 {
 
+                    bool _lastState = _switchState;
+
                     if (_touchType == "DOWN")
                     {
                         Activity.RunOnUiThread(() => {
@@ -419,6 +421,17 @@ namespace ixraLix
                     if (res.result == "ERROR") //ERROR
                     {
                         Console.WriteLine(res.message);
+
+                        // the relay did not switch: the state and the tile go back to what they were
+                        _switchState = _lastState;
+                        _general.setCurrentSwitchState(_node_guid, _switchState, Convert.ToInt32(_command.channel));
+
+                        Activity?.RunOnUiThread(() => {
+                            _footer_text.Text = _lastState ? "CURRENTLY: ON" : "CURRENTLY: OFF";
+
+                            _image.SetImageResource(_lastState ? _switch_on_resource : _switch_off_resource);
+                            Toast.MakeText(Activity, res.message, ToastLength.Long).Show();
+                        });
                     }
                     else //FOUND
                     {
@@ -474,6 +487,8 @@ namespace ixraLix
                 if (_nodeIP.Length > 0)
                 {
 
+                    bool _lastState = _switchState;
+
                     if (_switchState == false)
                     {
                         Activity.RunOnUiThread(() => {
@@ -506,6 +521,17 @@ namespace ixraLix
                     if (res.result == "ERROR") //ERROR
                     {
                         Console.WriteLine(res.message);
+
+                        // the relay did not switch: the state and the tile go back to what they were
+                        _switchState = _lastState;
+                        _general.setCurrentSwitchState(_node_guid, _switchState, Convert.ToInt32(_command.channel));
+
+                        Activity?.RunOnUiThread(() => {
+                            _footer_text.Text = _lastState ? "CURRENTLY: ON" : "CURRENTLY: OFF";
+
+                            _image.SetImageResource(_lastState ? _switch_on_resource : _switch_off_resource);
+                            Toast.MakeText(Activity, res.message, ToastLength.Long).Show();
+                        });
                     }
                     else //FOUND
                     {

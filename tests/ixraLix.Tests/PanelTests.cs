@@ -378,6 +378,34 @@ namespace ixraLix.Tests
         }
 
         [Fact]
+        public void ASwitchCommandThatFailsLeavesTheTileAndItsStateAsTheRelayIs()
+        {
+            var lib = new cl_genFunctions();
+            try
+            {
+                _app.Run("item dash_left_drawer 2");
+                Assert.True(Shows("SWITCHB_12/root"), _app.Dump());
+                Node.Stopped = true;
+                _app.Run("click SWITCHB_8/image_dashboardIconWidget_item");
+                _app.Run("touch SWITCHB_12/image_dashboardIconWidget_item down");
+                Thread.Sleep(2500);
+                string dump = _app.Dump();
+                foreach (int channel in new[] { 8, 12 })
+                {
+                    Assert.False(lib.getCurrentSwitchState(_app.NodeGuid, channel));
+                    Assert.Contains("SWITCHB_" + channel + "/text_dashboardIconWidget_footer TextView \"CURRENTLY: OFF\"", dump);
+                }
+                _app.Run("touch SWITCHB_12/image_dashboardIconWidget_item up");
+            }
+            finally
+            {
+                Node.Stopped = false;
+                act_dashboard.momentarySwitch_inProgress = false;
+                _app.Run("item dash_left_drawer 0");
+            }
+        }
+
+        [Fact]
         public void SafetyMessageTheNodeRefusesOrOffTheNodesWifiIsNotSent()
         {
             double? lat = Node.Read(() => Node.Lat), lon = Node.Read(() => Node.Lon);
