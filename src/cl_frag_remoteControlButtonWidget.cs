@@ -350,7 +350,7 @@ namespace ixraLix
 			try{
 				Thread _buttonThread = new Thread(delegate()
 				{
-					base.Activity.RunOnUiThread(() => 
+					base.Activity?.RunOnUiThread(() => 
 					{
 					//set pressed button image
 					_image.SetImageResource(_on_buttonImageResource);

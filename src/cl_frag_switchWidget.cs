@@ -390,7 +390,7 @@ namespace ixraLix
 
                     if (_touchType == "DOWN")
                     {
-                        Activity.RunOnUiThread(() => {
+                        Activity?.RunOnUiThread(() => {
                             _footer_text.Text = "CURRENTLY: ON";
 
                             _image.SetImageResource(_switch_on_resource);
@@ -402,7 +402,7 @@ namespace ixraLix
                     else
                     {
 
-                        Activity.RunOnUiThread(() => {
+                        Activity?.RunOnUiThread(() => {
                             _footer_text.Text = "CURRENTLY: OFF";
 
                             _image.SetImageResource(_switch_off_resource);
@@ -491,7 +491,7 @@ namespace ixraLix
 
                     if (_switchState == false)
                     {
-                        Activity.RunOnUiThread(() => {
+                        Activity?.RunOnUiThread(() => {
                             _footer_text.Text = "CURRENTLY: ON";
 
                             _image.SetImageResource(_switch_on_resource);
@@ -503,7 +503,7 @@ namespace ixraLix
                     else
                     {
 
-                        Activity.RunOnUiThread(() => {
+                        Activity?.RunOnUiThread(() => {
                             _footer_text.Text = "CURRENTLY: OFF";
 
                             _image.SetImageResource(_switch_off_resource);
