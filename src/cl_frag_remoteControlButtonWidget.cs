@@ -389,7 +389,7 @@ namespace ixraLix
 					}
 					catch (Exception ex_lircRemote)
 					{
-						base.Activity.RunOnUiThread(() => 
+						base.Activity?.RunOnUiThread(() => 
 						{
 							Toast.MakeText(base.Activity, ex_lircRemote.Message, ToastLength.Long).Show();	
 						});

@@ -1,5 +1,9 @@
 // Job 10: Device Control and the five IR remotes, through the drawer, the device tiles and the remote buttons.
+using System;
 using System.Linq;
+using System.Threading;
+using Android.OS;
+using Android.Widget;
 using Xunit;
 
 namespace ixraLix.Tests
@@ -57,6 +61,29 @@ namespace ixraLix.Tests
             Assert.DoesNotContain("DEVICE_5/imageView", _app.Dump());
 
             _app.Run("item dash_left_drawer 0");
+        }
+
+        [Fact]
+        public void AButtonWhoseCommandFailsAfterItsFragmentIsGoneLeavesTheAppRunning()
+        {
+            // a button no longer in an activity, as when the user left while its command ran; the node refuses the command
+            var bundle = new Bundle();
+            bundle.PutString("NODE_GUID", _app.NodeGuid);
+            bundle.PutString("BUTTON_NAME", "NO_SUCH_KEY");
+            bundle.PutString("DEVICE_NAME", "Lounge TV");
+            bundle.PutString("DEVICE_TYPE", "TELEVISION");
+            var button = new cl_frag_remoteControlButtonWidget { Arguments = bundle };
+            var refused = new ManualResetEventSlim();
+            Action<string> quiet = AppFixture.Node.Log;
+            AppFixture.Node.Log = s => { if (s.Contains("refused LIRC_COMMAND")) refused.Set(); };
+            try
+            {
+                Android.App.AndroidHost.Invoke(() => button.OnCreateView(Android.App.AndroidHost.TopActivity.LayoutInflater, null, null)
+                    .FindViewById<ImageView>(Resource.Id.buttonImage).PerformClick());
+                Assert.True(refused.Wait(10000));
+                Thread.Sleep(1000);
+            }
+            finally { AppFixture.Node.Log = quiet; }
         }
     }
 }
