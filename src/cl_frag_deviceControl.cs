@@ -62,7 +62,7 @@ namespace ixraLix
             {
                 if (_buildDashboardTask != null)
                 {
-                    if (_buildDashboardTask.Status != TaskStatus.Running)
+                    if (_buildDashboardTask.IsCompleted)
                     {
                         _startTask = true;
                     }

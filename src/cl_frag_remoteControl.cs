@@ -2,7 +2,7 @@
  * Shows an infrared remote for one device kind, chosen by the fragment's tag, and fills it with
  * one child button fragment per configured command. OnCreateView inflates a layout picked by tag
  * and form factor. OnResume starts build_dashboard on a thread-pool task when no build has
- * finished and no earlier task is running. build_dashboard polls act_dashboard.nodesConfig until
+ * finished and no earlier task is waiting or running. build_dashboard polls act_dashboard.nodesConfig until
  * the current node's entry appears, then walks its IRTX devices and commands and puts a
  * cl_frag_remoteControlButtonWidget into a container picked by command, tag and form factor. The
  * _isRunning and _dashboardBuilt flags, set by the lifecycle methods and by the task, decide when
@@ -57,8 +57,8 @@ namespace ixraLix
         /// </summary>
         private bool _dashboardBuilt = false;
         /// <summary>
-        /// Holds the most recent build task so that OnResume can see whether a build is still in
-        /// the Running state before starting another. When a new task is started the reference is
+        /// Holds the most recent build task so that OnResume can see whether a build is still
+        /// waiting or running before starting another. When a new task is started the reference is
         /// replaced; the old task is never awaited.
         /// </summary>
         private Task _buildDashboardTask;
@@ -190,13 +190,14 @@ namespace ixraLix
                 //if task exists
                 if (this._buildDashboardTask != null)
                 {
-                    //if task is not running
-                    if (this._buildDashboardTask.Status != TaskStatus.Running)
+                    //if task has ended
+                    if (this._buildDashboardTask.IsCompleted)
                     {
-                        // An earlier task exists but is not Running. Any other status counts here,
-                        // for example RanToCompletion after a pause ended the polling loop or
-                        // after the catch in build_dashboard handled an exception. In both cases
-                        // _dashboardBuilt is still false, so a fresh build is started.
+                        // An earlier task exists and has ended, for example RanToCompletion after
+                        // a pause ended the polling loop or after the catch in build_dashboard
+                        // handled an exception. In both cases _dashboardBuilt is still false, so a
+                        // fresh build is started. A task still waiting to run is left to run, so
+                        // two builds never place buttons at once.
                         startBuildDashboardTask = true;
                     }//if
                 }//if

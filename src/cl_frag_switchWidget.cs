@@ -49,7 +49,7 @@ namespace ixraLix
         public override void OnResume()
         {
             _isRunning = true;
-            if (_updateFragmentData_task == null || _updateFragmentData_task.Status != TaskStatus.Running)
+            if (_updateFragmentData_task == null || _updateFragmentData_task.IsCompleted)
             {
                 _updateFragmentData_task = Task.Run(() => updateFragmentData());
             }
