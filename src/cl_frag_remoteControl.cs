@@ -277,7 +277,7 @@ namespace ixraLix
 
                 // The tag is upper-cased here, so a tag such as remote_control_ac still maps to
                 // AIR_CONDITIONER and AC. Example: REMOTE_CONTROL_TV_B sets deviceId 2, deviceType
-                // TELEVISION and buttonType TV. A null tag throws at ToUpper; the catch below
+                // TELEVISION and buttonType TVB. A null tag throws at ToUpper; the catch below
                 // prints the message and the method ends with nothing placed.
                 switch (senderFlag.ToUpper())
                 {
