@@ -142,6 +142,13 @@ namespace ixraLix
 							});
 						}
 					}
+					else
+					{
+						base.Activity.RunOnUiThread(() => 
+						{
+							Toast.MakeText(base.Activity, "Remote Access Registration Not Setup", ToastLength.Long).Show();
+						});
+					}
 				}
 				else
 				{

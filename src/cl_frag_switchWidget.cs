@@ -224,6 +224,12 @@ namespace ixraLix
                         }
 
                     }
+                    else
+                    {
+                        Activity.RunOnUiThread(() => {
+                            Toast.MakeText(Activity, "Remote Access Registration Not Setup", ToastLength.Long).Show();
+                        });
+                    }
                 }
                 else
                 {
