@@ -173,6 +173,10 @@ namespace ixraLix
                                 throw new System.Exception("Remote Access Registration Not Setup");
                             }
                         }
+                        else
+                        {
+                            throw new System.Exception("Remote Access Registration Not Setup");
+                        }
                         break;
                 }
 
@@ -430,6 +434,10 @@ namespace ixraLix
                                 throw new System.Exception("Remote Access Registration Not Setup");
                             }
                         }
+                        else
+                        {
+                            throw new System.Exception("Remote Access Registration Not Setup");
+                        }
                         break;
                 }
 
@@ -613,6 +621,10 @@ namespace ixraLix
                             {
                                 throw new System.Exception("Remote Access Registration Not Setup");
                             }
+                        }
+                        else
+                        {
+                            throw new System.Exception("Remote Access Registration Not Setup");
                         }
                         break;
                 }
@@ -1005,6 +1017,10 @@ namespace ixraLix
                                 throw new System.Exception("Remote Access Registration Not Setup");
                             }
                         }
+                        else
+                        {
+                            throw new System.Exception("Remote Access Registration Not Setup");
+                        }
                     break;
                 }
 
@@ -1115,6 +1131,10 @@ namespace ixraLix
                             {
                                 throw new System.Exception("Remote Access Registration Not Setup");
                             }
+                        }
+                        else
+                        {
+                            throw new System.Exception("Remote Access Registration Not Setup");
                         }
                         break;
                 }

@@ -189,6 +189,13 @@ namespace ixraLix.Tests
                 Assert.True(AppFixture.WaitFor(() => Count(_app.Output(mark), "[toast] Remote Access Registration Not Setup") == 2, 10), _app.Output(mark));
                 Assert.DoesNotContain("[dialog]", _app.Output(mark));
                 Assert.Equal(was, AppFixture.Node.Read(() => AppFixture.Node.Relays[0]));
+
+                // with no key loaded at all (a first session) a node restart says so too
+                act_dashboard.remoteAccessRegistrationGUID = null;
+                Open(8, "RESTART_NODE/imageView");
+                _app.Run("click RESTART_NODE/imageView");
+                Confirm(mark, "Confirm Node Restart");
+                Assert.True(AppFixture.WaitFor(() => _app.Output(mark).Contains("[toast] Node Restart Error: Remote Access Registration Not Setup"), 10), _app.Output(mark));
             });
         }
 
