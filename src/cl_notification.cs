@@ -205,6 +205,7 @@ namespace ixraLix
             catch (Exception _ex)
             {
                 var _error = _ex.Message;
+                Console.WriteLine(_error);
             }
         }
 
@@ -349,9 +350,9 @@ namespace ixraLix
                     throw new Exception(_parseResult.message);
                 }
             }
-            catch (Exception)
+            catch (Exception ex)
             {
-               
+                act_dashboard.remoteCommandUserMessage = ex.Message;     // a failed fetch or a refused command is shown too
             }
           
         }

@@ -111,6 +111,20 @@ namespace ixraLix.Tests
         }
 
         [Fact]
+        public void RemoteCommandTheNodeRefusesShowsTheNodesMessage()
+        {
+            OnMobile(true, () =>
+            {
+                int mark = _app.Mark();
+                Alarm alarm = AppFixture.Node.RaiseAlarm("Bilge Pump Alarm");
+                Assert.True(AppFixture.WaitFor(() => _app.Output(mark).Contains("[dialog] \"SABRE ALARM\" | view: lbl_detail \"Bilge Pump Alarm\""), 15), _app.Output(mark));
+                AppFixture.Node.ClearAlarms(alarm.Guid, "cleared at the node");
+                _app.Run("dialog Dismiss");
+                AwaitResult(mark, "Alarm not found");
+            });
+        }
+
+        [Fact]
         public void AlarmPushInTheBackgroundIsANotificationThatListsTheAlarmAndItsAcknowledgementClearsItRemotely()
         {
             var alarm = new Alarm { Guid = Guid.NewGuid().ToString(), Name = "Grey Water Full", Status = "ACTIVE", Interface = "NODE", Type = "ALARM", DateTime = "2024-01-01 00:00:00" };
