@@ -44,11 +44,22 @@ namespace ixraLix
             // The initial address is needed only to pass the endpoint by ref. EndReceive replaces
             // it with the sender's address.
             IPEndPoint computer = new IPEndPoint(IPAddress.Any, port);
-            byte[] message = client.EndReceive(result, ref computer);
-            // The next receive is posted before parsing, which keeps one receive pending while
-            // this message is handled.
-            client.BeginReceive(new AsyncCallback(udp_receiveMessage), null);
-            parse_udp(System.Text.Encoding.UTF8.GetString(message));
+            byte[] message = null;
+            try
+            {
+                message = client.EndReceive(result, ref computer);
+            }
+            catch (Exception ex)
+            {
+                Log.Debug(TAG, "RECEIVE UDP Error: " + ex.Message);
+            }//End try
+            // The next receive is posted before parsing (after a failed receive too), which keeps
+            // one receive pending while this message is handled.
+            start_udpListener();
+            if (message != null)
+            {
+                parse_udp(System.Text.Encoding.UTF8.GetString(message));
+            }//End If
         }//END ReceiveMessage
 
 
