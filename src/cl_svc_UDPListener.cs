@@ -31,9 +31,16 @@ namespace ixraLix
 
         PowerManager powerManager;
         PowerManager.WakeLock wakeLock;
+        private bool _isRunning = false;
 
         public override StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
+            if (_isRunning)
+            {
+                return StartCommandResult.NotSticky;    // already started: one wake lock and one monitor thread
+            }
+            _isRunning = true;
+
             powerManager = (PowerManager)GetSystemService(Context.PowerService);
             wakeLock = powerManager.NewWakeLock(WakeLockFlags.Partial, "MyWakelockTag");
             wakeLock.Acquire();
@@ -53,7 +60,7 @@ namespace ixraLix
             /*******************************************/
             PrepareClient(udp_port);
 
-            while (true)
+            while (_isRunning)
             {
                 if (ScreenStateReceiver.isScreenOn)
                 {
@@ -82,6 +89,16 @@ namespace ixraLix
         public override IBinder OnBind(Intent intent)
         {
             return null;
+        }
+
+        public override void OnDestroy()
+        {
+            _isRunning = false;     // ends th_udpMonitor
+            if (wakeLock != null)
+            {
+                wakeLock.Release();
+            }
+            base.OnDestroy();
         }
 
         public override void OnCreate()
@@ -137,13 +154,13 @@ namespace ixraLix
 
         private void ReceiveCallback(IAsyncResult ar)
         {
+            UdpClient u = ((UdpState)(ar.AsyncState)).c;
+            IPEndPoint e = ((UdpState)(ar.AsyncState)).e;
             try
             {
-                if (ar == currentAsyncResult)
+                // the current client's receive (it may complete before BeginReceive has returned)
+                if (u == udpClient)
                 {
-                    UdpClient u = ((UdpState)(ar.AsyncState)).c;
-                    IPEndPoint e = ((UdpState)(ar.AsyncState)).e;
-
                     Byte[] receiveBytes = u.EndReceive(ar, ref e);
                     if (receiveBytes.Length > 0)
                     {
@@ -152,14 +169,21 @@ namespace ixraLix
                         string receiveString = Encoding.UTF8.GetString(receiveBytes);
                         parse_udp(receiveString);
                     }
-                    UdpState newState = new UdpState(e, u);
-                    currentAsyncResult = udpClient.BeginReceive(new AsyncCallback(ReceiveCallback), newState);
                 }
             }
             catch (Exception ex)
             {
                 
                 Android.Util.Log.Debug(TAG, "UDP Callback Exception: " + ex.Message);
+            }
+            // the next receive, after an error too, on this client unless StartListening has replaced it
+            lock (_clientLock)
+            {
+                if (u == udpClient)
+                {
+                    UdpState newState = new UdpState(e, u);
+                    currentAsyncResult = u.BeginReceive(new AsyncCallback(ReceiveCallback), newState);
+                }
             }
         }
         #endregion
@@ -214,7 +238,7 @@ namespace ixraLix
         public override void OnReceive(Context context, Intent intent)
         {
             string message = intent.GetStringExtra("message");
-            string title = intent.GetStringExtra("message");
+            string title = intent.GetStringExtra("title");
 
             System.Threading.Tasks.Task task1 = System.Threading.Tasks.Task.Run(() =>
             {
@@ -263,6 +287,7 @@ namespace ixraLix
                             catch (Exception _ex)
                             {
                                 var _error = _ex.Message;
+                                Console.WriteLine(_error);
                             }
                         });
                     } 
@@ -280,10 +305,10 @@ namespace ixraLix
         public void SetAlarm(string title, string message, Context context)
         {
             Intent intent = new Intent(context, typeof(cl_alarmReceiver));
-            PendingIntent pendingIntent = PendingIntent.GetBroadcast(context, 0, intent, 0);
-            AlarmManager alarmManager = (AlarmManager)context.GetSystemService(Context.AlarmService);
             intent.PutExtra("message", message);
             intent.PutExtra("title", title);
+            PendingIntent pendingIntent = PendingIntent.GetBroadcast(context, 0, intent, 0);
+            AlarmManager alarmManager = (AlarmManager)context.GetSystemService(Context.AlarmService);
             long triggerTimeMs = Java.Lang.JavaSystem.CurrentTimeMillis() + Convert.ToInt64(TimeSpan.FromSeconds(15).TotalMilliseconds);
             alarmManager.SetExact(AlarmType.RtcWakeup, triggerTimeMs, pendingIntent);
         }

@@ -306,6 +306,8 @@ namespace Android.App
     {
         public virtual void OnCreate() { }
 
+        public virtual void OnDestroy() { }
+
         public virtual StartCommandResult OnStartCommand(Intent intent, StartCommandFlags flags, int startId)
         {
             return StartCommandResult.Sticky;

@@ -129,6 +129,10 @@ namespace Android.OS
             public void Acquire()
             {
             }
+
+            public void Release()
+            {
+            }
         }
     }
 
