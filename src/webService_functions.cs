@@ -53,6 +53,7 @@ namespace ixraLix {
             _data.Reg_psk = "12345";
 
             _dataResponse = _sabreWebServiceClient.sab_appDeviceRegistration(_data);
+            _sabreWebServiceClient.Abort();
         }
 
         public wcf_sendRemoteCommandResponse wcf_sendRemoteCommand(string _cmdStream, string _nodeGuid) {
@@ -80,7 +81,7 @@ namespace ixraLix {
                 }
                 _data.Cmd_nodeGuid = _encryptedNodeGuid;
 
-                _data.Cmd_datetime = System.DateTime.Now.ToString("dd/MMM/yyyy hh:mm:ss");
+                _data.Cmd_datetime = System.DateTime.Now.ToString("dd/MMM/yyyy HH:mm:ss");
                 _data.Cmd_psk = _genFunctions.encr_getPSK();
                 _data.Cmd_status = "VALID";
                 _data.Cmd_stream = _cmdStream;
@@ -98,6 +99,9 @@ namespace ixraLix {
                 ret.result = "ERROR";
                 ret.message = _err.Message;
                 ret.cmd_guid = string.Empty;
+            }
+            finally {
+                _sabreWebServiceClient.Abort();     // the call is over: release its channel
             }
             return ret;
         }
@@ -150,6 +154,10 @@ namespace ixraLix {
 
                 ret.cmd_resultStream = string.Empty;
                 ret.cmd_stream = string.Empty;
+            }
+            finally
+            {
+                _sabreWebServiceClient.Abort();     // the call is over: release its channel
             }
             return ret;
         }
@@ -212,6 +220,10 @@ namespace ixraLix {
                 ret.result = "ERROR";
                 ret.message = _err.Message;
                 ret.registrationGuid = string.Empty;
+            }
+            finally
+            {
+                _sabreWebServiceClient.Abort();     // the call is over: release its channel
             }
             return ret;
         }
