@@ -183,7 +183,7 @@ namespace ixraLix
             }
             catch (Exception _ex)
             {
-
+                Console.WriteLine(_ex.Message);
             }
         }
     }

@@ -24,7 +24,7 @@ namespace ixraLix
                 IPEndPoint ipEndPointToConnect = new IPEndPoint(ipAddress, port);
 
                 //and the network connection
-                Socket ns = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);
+                using Socket ns = new Socket(AddressFamily.InterNetwork, SocketType.Stream, ProtocolType.Tcp);   // closed on leaving this block, also when Connect, Send or Receive throws
                 try
                 {
                     ns.Connect(ipEndPointToConnect);
