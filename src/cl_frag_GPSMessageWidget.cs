@@ -284,13 +284,21 @@ namespace ixraLix
 						throw new Exception(response.message);
 					}
 				}
+				else
+				{
+					throw new Exception("Send Message: Error retrieving node endpoint address");
+				}
 			}
 			catch (Exception ex)
 			{
-				Activity.RunOnUiThread(() => {
-					Toast.MakeText(Activity, ex.Message, ToastLength.Long).Show();
-					return;
-				});
+				Android.Support.V4.App.FragmentActivity _activity = Activity;
+				if (_activity != null)
+				{
+					_activity.RunOnUiThread(() => {
+						Toast.MakeText(_activity, ex.Message, ToastLength.Long).Show();
+						return;
+					});
+				}
 			}
 
 

@@ -422,6 +422,15 @@ namespace ixraLix.Tests
                 Assert.True(Said(mark, "[toast] No GPS fix - message not sent"), _app.Output(mark));
                 Node.Change(() => { Node.Lat = lat; Node.Lon = lon; });
 
+                // the node's address is not known yet: the app says it is not sent
+                Node.Change(() => Node.Address = "");
+                Assert.True(AppFixture.WaitFor(() => new cl_genFunctions().getNodeIP(_app.NodeGuid) == "", 10));
+                mark = _app.Mark();
+                _app.Run("click GPS_MESSAGE/locationGPSMsg_img_view_footer_left");
+                _app.Run("dialog Ok");
+                Assert.True(Said(mark, "[toast] Send Message: Error retrieving node endpoint address"), _app.Output(mark));
+                Node.Change(() => Node.Address = "127.0.0.1");
+
                 // off the node's Wi-Fi the app does not send it
                 _app.Run("network mobile");
                 Assert.True(AppFixture.WaitFor(() => act_dashboard.currentNetworkType == "MOBILE", 10));
@@ -433,7 +442,8 @@ namespace ixraLix.Tests
             }
             finally
             {
-                Node.Change(() => { Node.Lat = lat; Node.Lon = lon; });
+                Node.Change(() => { Node.Lat = lat; Node.Lon = lon; Node.Address = "127.0.0.1"; });
+                AppFixture.WaitFor(() => new cl_genFunctions().getNodeIP(_app.NodeGuid) == "127.0.0.1", 10);
                 _app.Run("network wifi " + AppFixture.Ssid);
                 AppFixture.WaitFor(() => act_dashboard.currentNetworkType == "WIFI_SABRE", 10);
                 _app.Run("item dash_left_drawer 0");
