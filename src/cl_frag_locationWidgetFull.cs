@@ -32,7 +32,7 @@ namespace ixraLix
 		private string _item_channel;
 		private string _item_title;
 
-		private static readonly LatLng _currentPos = new LatLng(-41.178664, 146.3612799);
+		private static LatLng _currentPos = new LatLng(-41.178664, 146.3612799);
 
 		private bool _zoomSet = false;
 
@@ -99,7 +99,7 @@ namespace ixraLix
 				if (_node_guid != null)
 				{
 					cl_dataStructures._returnResponseLocation _response = getValue(_node_guid);
-					if (_response.result == "OK")
+					if (_response.result == "OK" && _response.latitude != null && _response.longitude != null)
 					{
 						double _lat;
 						double.TryParse(_response.latitude, out _lat);
@@ -107,8 +107,7 @@ namespace ixraLix
 						double _lon;
 						double.TryParse(_response.longitude, out _lon);
 
-						_currentPos.Latitude = _lat;
-						_currentPos.Longitude = _lon;
+						_currentPos = new LatLng(_lat, _lon);
 
 						act_dashboard.currentLocation_lat = _lat.ToString();
 						act_dashboard.currentLocation_lon = _lon.ToString();

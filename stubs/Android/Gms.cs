@@ -144,8 +144,8 @@ namespace Android.Gms.Maps.Model
             Longitude = longitude;
         }
 
-        public double Latitude;
-        public double Longitude;
+        public double Latitude { get; }
+        public double Longitude { get; }
     }
 
     public class CameraPosition : Java.Lang.Object

@@ -58,6 +58,9 @@ namespace ixraLix.Tests
             {
                 AppFixture.Node.Change(() => AppFixture.Node.Lat = AppFixture.Node.Lon = null);
                 Assert.True(AppFixture.WaitFor(() => GpsValues() == "||||0m|0.0", 15), _app.Dump());
+                // the map keeps the last fix: no marker at 0,0 and no weather asked for there
+                Assert.False(AppFixture.WaitFor(() => _app.Dump().Contains("markers=[\"Current Location\" 0,0]"), 12), _app.Dump());
+                Assert.NotEqual("0", act_dashboard.currentLocation_lat);
                 AppFixture.Node.Change(() => { AppFixture.Node.Lat = -33.8688; AppFixture.Node.Lon = 151.2093; });
                 Assert.True(AppFixture.WaitFor(() => GpsValues() == "33° 52'7\" S|151° 12'33\" E|8|1.2|58m|0.0", 15), _app.Dump());
             }
