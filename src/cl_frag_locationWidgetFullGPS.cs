@@ -162,9 +162,10 @@ namespace ixraLix
 							}
 
 							string _footerValue1Text_display = string.Empty;
-							if (!string.IsNullOrEmpty(gps_sats))
+							int _sats;
+							if (int.TryParse(gps_sats, out _sats))
 							{
-								_footerValue1Text_display = Convert.ToInt32(gps_sats).ToString();
+								_footerValue1Text_display = _sats.ToString();
 							}
 
 						

@@ -45,6 +45,7 @@ namespace SabreNodeStandIn
         public double? Soc;                       // null: worked out from the volts
         public double? Lat = -33.8688, Lon = 151.2093;
         public double Alt = 58, Speed = 0;
+        public string Sats = "8";
         public readonly List<Alarm> Alarms = new List<Alarm>();
         public readonly List<Alarm> AlarmLog = new List<Alarm>();
         public readonly List<string> IrLog = new List<string>(), GpsMessages = new List<string>();
@@ -309,7 +310,7 @@ namespace SabreNodeStandIn
             yield return E("LAT_NS", V(() => Lat < 0 ? "S" : "N"));
             yield return E("LON", V(() => F(Math.Abs(Lon.Value), "0.000000")));
             yield return E("LON_EW", V(() => Lon < 0 ? "W" : "E"));
-            yield return E("SATS", V(() => "8"));
+            yield return E("SATS", V(() => Sats));
             yield return E("DOP", V(() => "1.2"));
             yield return E("ALT", V(() => F(Alt, "0.0")));
             yield return E("ALT_UNIT", V(() => "M"));

@@ -61,8 +61,9 @@ namespace ixraLix.Tests
                 // the map keeps the last fix: no marker at 0,0 and no weather asked for there
                 Assert.False(AppFixture.WaitFor(() => _app.Dump().Contains("markers=[\"Current Location\" 0,0]"), 12), _app.Dump());
                 Assert.NotEqual("0", act_dashboard.currentLocation_lat);
-                AppFixture.Node.Change(() => { AppFixture.Node.Lat = -33.8688; AppFixture.Node.Lon = 151.2093; });
-                Assert.True(AppFixture.WaitFor(() => GpsValues() == "33° 52'7\" S|151° 12'33\" E|8|1.2|58m|0.0", 15), _app.Dump());
+                // a satellite count that is no whole number shows empty
+                AppFixture.Node.Change(() => { AppFixture.Node.Lat = -33.8688; AppFixture.Node.Lon = 151.2093; AppFixture.Node.Sats = "8.0"; });
+                Assert.True(AppFixture.WaitFor(() => GpsValues() == "33° 52'7\" S|151° 12'33\" E||1.2|58m|0.0", 15), _app.Dump());
             }
             finally
             {
@@ -114,7 +115,7 @@ namespace ixraLix.Tests
 
         private void RestoreNode()
         {
-            AppFixture.Node.Change(() => { AppFixture.Node.Lat = -33.8688; AppFixture.Node.Lon = 151.2093; AppFixture.Node.Alt = 58; AppFixture.Node.Speed = 0; });
+            AppFixture.Node.Change(() => { AppFixture.Node.Lat = -33.8688; AppFixture.Node.Lon = 151.2093; AppFixture.Node.Alt = 58; AppFixture.Node.Speed = 0; AppFixture.Node.Sats = "8"; });
             _app.Run("item dash_left_drawer 0");
         }
     }
