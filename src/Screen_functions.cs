@@ -93,9 +93,9 @@ namespace ixraLix {
 
                 node = _xmlDoc.SelectSingleNode("current/wind/speed");
                 act_dashboard.weatherData.wind_speed = node.Attributes["value"].InnerText;
-                act_dashboard.weatherData.wind_name = node.Attributes["name"].InnerText.ToUpper();
+                act_dashboard.weatherData.wind_name = node.Attributes["name"]?.InnerText.ToUpper();
                 node = _xmlDoc.SelectSingleNode("current/wind/direction");
-                act_dashboard.weatherData.wind_direction = node.Attributes["code"].InnerText.ToUpper();
+                act_dashboard.weatherData.wind_direction = node?.Attributes["code"]?.InnerText.ToUpper();
                 double dblWindSpeed = 0;
                 double.TryParse(act_dashboard.weatherData.wind_speed, out dblWindSpeed);
                 if (dblWindSpeed > 0)
