@@ -95,7 +95,7 @@ namespace ixraLix
 
         /// <summary>
         /// Every fragment that ShowFragment hides is pushed here just before its transaction
-        /// commits.
+        /// commits, and popped again by OnBackPressed when the back stack pops that transaction.
         /// </summary>
         private Stack<Android.Support.V4.App.Fragment> _dashStackFragments;
         private ArrayAdapter _dashLeftArrayAdapter;
@@ -1804,6 +1804,16 @@ namespace ixraLix
                 _dashCurrentFragment = fragment;
             }
         }
+        /// <summary>
+        /// The base pops the last ShowFragment transaction, which shows the panel it hid again, so
+        /// that panel becomes the current one.
+        /// </summary>
+        public override void OnBackPressed()
+        {
+            if (_dashStackFragments.Count > 0)
+                _dashCurrentFragment = _dashStackFragments.Pop();
+            base.OnBackPressed();
+        }
         #endregion
 
 
@@ -2007,7 +2017,9 @@ namespace ixraLix
 
         /// <summary>
         /// Back saves node data and asks the user to confirm shutdown, as the shutdown flag path
-        /// does. The key event is still passed on to base.OnKeyDown once the dialog is shown.
+        /// does. The key event is still passed on to base.OnKeyDown once the dialog is shown,
+        /// unless no panel is on the back stack: the base would then finish the activity, and
+        /// OnDestroy kill the process, before the user answers.
         /// </summary>
         public override bool OnKeyDown(Android.Views.Keycode keyCode, KeyEvent e)
         {
@@ -2031,6 +2043,9 @@ namespace ixraLix
 
                 Dialog dialog = builder.Create();
                 dialog.Show();
+
+                if (_dashStackFragments.Count == 0)
+                    return true;
             }
             return base.OnKeyDown(keyCode, e);
         }

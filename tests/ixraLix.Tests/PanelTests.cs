@@ -54,6 +54,16 @@ namespace ixraLix.Tests
             Assert.True(AppFixture.WaitFor(() => File.Exists(data) && File.GetLastWriteTimeUtc(data) > before, 10));
             _app.Run("dialog Cancel");
             Assert.True(Said(mark, "[toast] Shutdown Cancelled!"));
+
+            // Back's key-up, when it reaches the activity (before the dialog takes the focus), pops
+            // the panel: home is the current panel again, so its battery tile opens its panel
+            _app.Run("item dash_left_drawer 3");
+            Assert.True(Shows("tank_0/root"), _app.Dump());
+            Android.App.AndroidHost.Invoke(() => Android.App.AndroidHost.TopActivity.OnBackPressed());
+            Assert.True(Shows("db2/root"), _app.Dump());
+            _app.Run("click db2/root");
+            Assert.True(Shows("BAP_BATTERY/root"), _app.Dump());
+            _app.Run("item dash_left_drawer 0");
         }
 
         [Fact]
