@@ -1462,7 +1462,7 @@ namespace ixraLix
                 {
                     RunOnUiThread(() =>
                     {
-                        Toast.MakeText(this, "Error Saving Rego Data" + _responseSave.message, ToastLength.Long).Show();
+                        Toast.MakeText(this, "Error Saving Rego Data - " + regoResult, ToastLength.Long).Show();
                     });
                 }
                 else
