@@ -91,13 +91,16 @@ namespace ixraLix
             _nodeTimeSync.SetMessage("You are about to sync your device date/time to your Sabre Node. \nAre you sure you want to do this?");
             _nodeTimeSync.SetPositiveButton("Ok", (senderb, args) =>
             {
-                cl_commands_tcp _commandsTcpOBJ = new cl_commands_tcp();
-
-                cl_dataStructures._returnResponse _timeSyncResponse = _commandsTcpOBJ.tcp_command_NODE_TIME_SYNC(_node_networkAddress, act_dashboard.currentNodeGuid);
-                if (_timeSyncResponse.result == "ERROR")
+                System.Threading.Tasks.Task.Run(() =>
                 {
-                    Toast.MakeText(Activity, "Node Time Sync Error: " + _timeSyncResponse.message, ToastLength.Long).Show();
-                }
+                    cl_commands_tcp _commandsTcpOBJ = new cl_commands_tcp();
+
+                    cl_dataStructures._returnResponse _timeSyncResponse = _commandsTcpOBJ.tcp_command_NODE_TIME_SYNC(_node_networkAddress, act_dashboard.currentNodeGuid);
+                    if (_timeSyncResponse.result == "ERROR")
+                    {
+                        Activity.RunOnUiThread(() => Toast.MakeText(Activity, "Node Time Sync Error: " + _timeSyncResponse.message, ToastLength.Long).Show());
+                    }
+                });
             });
             _nodeTimeSync.SetNegativeButton("Cancel", (senderb, args) =>
             {
@@ -122,13 +125,16 @@ namespace ixraLix
             _nodeRestartConfirm.SetMessage("You are about to restart your Sabre Node. This process may take upto 3 minutes.\nAre you sure you want to do this?");
             _nodeRestartConfirm.SetPositiveButton("Ok", (senderb, args) =>
             {
-                cl_commands_tcp _commandsTcpOBJ = new cl_commands_tcp();
-
-                cl_dataStructures._returnResponse _nodeRestartResponse = _commandsTcpOBJ.tcp_command_EXECUTE_NODE_RESTART(_node_networkAddress, act_dashboard.currentNodeGuid);
-                if (_nodeRestartResponse.result == "ERROR")
+                System.Threading.Tasks.Task.Run(() =>
                 {
-                    Toast.MakeText(Activity, "Node Restart Error: " + _nodeRestartResponse.message, ToastLength.Long).Show();
-                }
+                    cl_commands_tcp _commandsTcpOBJ = new cl_commands_tcp();
+
+                    cl_dataStructures._returnResponse _nodeRestartResponse = _commandsTcpOBJ.tcp_command_EXECUTE_NODE_RESTART(_node_networkAddress, act_dashboard.currentNodeGuid);
+                    if (_nodeRestartResponse.result == "ERROR")
+                    {
+                        Activity.RunOnUiThread(() => Toast.MakeText(Activity, "Node Restart Error: " + _nodeRestartResponse.message, ToastLength.Long).Show());
+                    }
+                });
             });
             _nodeRestartConfirm.SetNegativeButton("Cancel", (senderb, args) =>
             {

@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Linq;
 using System.Threading;
+using System.Threading.Tasks;
 using Android.OS;
 using Android.Widget;
 using Xunit;
@@ -31,6 +32,18 @@ namespace ixraLix.Tests
             try { action(); }
             finally { Node.Log = quiet; }
             lock (lines) return lines.ToList();
+        }
+
+        /// <summary>Presses the dialog's Ok while the node takes 3 s to answer; how long the press took.</summary>
+        private long OkWhileTheNodeIsSlow()
+        {
+            Task slow = Task.Run(() => Node.Change(() => Thread.Sleep(3000)));
+            Thread.Sleep(200);
+            var watch = System.Diagnostics.Stopwatch.StartNew();
+            _app.Run("dialog Ok");
+            long ms = watch.ElapsedMilliseconds;
+            slow.Wait();
+            return ms;
         }
 
         #region Jobs ***
@@ -225,14 +238,15 @@ namespace ixraLix.Tests
                 _app.Run("item dash_left_drawer 8");
                 int restarts = Node.Read(() => Node.Restarts);
                 _app.Run("click RESTART_NODE/imageView");
-                _app.Run("dialog Ok");
+                Assert.True(OkWhileTheNodeIsSlow() < 1500);   // the command waits for the node, the screen does not
                 Assert.True(AppFixture.WaitFor(() => Node.Read(() => Node.Restarts) == restarts + 1, 10));
 
                 List<string> log = NodeLog(() =>
                 {
                     _app.Run("click NODE_TIME_SYNC/imageView");
                     Assert.True(_app.Dump().Contains("Confirm Node Time Sync"), _app.Dump());
-                    _app.Run("dialog Ok");
+                    Assert.True(OkWhileTheNodeIsSlow() < 1500);
+                    Thread.Sleep(1000);
                 });
                 Assert.Contains(log, l => l.Contains("clock set to " + DateTime.Now.ToString("yyyy-MM-dd")));
 
