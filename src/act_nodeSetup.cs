@@ -182,6 +182,8 @@ namespace ixraLix
                                 case 7:
                                     _currentPlaceHolder = Resource.Id.frame_placeholder_ns07;
                                     break;
+                                default:
+                                    continue;   // eight node places: a later node would replace the eighth
                             }
 
                             _nodeFrag = new cl_frag_nodeWidget();

@@ -80,7 +80,7 @@ namespace ixraLix
                              _currentPlaceHolder = Resource.Id.frame_placeholder_ns03;
                             break;
                         default:
-                            break;
+                            continue;   // four node places: a later node would replace the fourth
                     }
 
                     Bundle _arguments1 = new Bundle();
