@@ -372,7 +372,7 @@ namespace ixraLix
                 XmlNode releaseDate = _xmlDoc.SelectSingleNode("SABRE_REGISTRATION/REGISTRATION_DATA/SSID");
                 if (releaseDate != null)
                 {
-                    ret_val.ssid = releaseDate.InnerXml;
+                    ret_val.ssid = releaseDate.InnerText;
                 }
                 else
                 {
