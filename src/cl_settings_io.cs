@@ -564,8 +564,8 @@ namespace ixraLix {
                                                     List<cl_dataStructures._nodeConfig_IRTXCommandsConfigClass> _irtxCommandsConfig = new List<cl_dataStructures._nodeConfig_IRTXCommandsConfigClass>();
                                                         foreach (XmlNode subItem in item.SelectNodes("COMMANDS/COMMAND")) {
                                                             cl_dataStructures._nodeConfig_IRTXCommandsConfigClass subListItem = new cl_dataStructures._nodeConfig_IRTXCommandsConfigClass();
-                                                            subListItem.commandName = subItem.SelectSingleNode("CMD_NAME").InnerXml;
-                                                            subListItem.commandCode = subItem.SelectSingleNode("CMD_CODE").InnerXml;
+                                                            subListItem.commandName = subItem.SelectSingleNode("CMD_NAME")?.InnerXml ?? string.Empty;
+                                                            subListItem.commandCode = subItem.SelectSingleNode("CMD_CODE")?.InnerXml ?? string.Empty;
                                                             subListItem.device_guid = listItem.device_guid;
                                                             _irtxCommandsConfig.Add(subListItem);
                                                         }
@@ -909,7 +909,7 @@ namespace ixraLix {
 
                         // TCP would have been a success so should have the XML in the Result so try and build it..
                         string myReturn = conf_buildUpdate(_nodeGuid, tcpReturn.message);
-                        if (myReturn == "ERROR") { throw new Exception("Error Building / Updating CONF"); }
+                        if (myReturn != "OK") { throw new Exception("Error Building / Updating CONF"); }
                 }
 
             } catch (Exception) {}
