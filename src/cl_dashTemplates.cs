@@ -249,14 +249,14 @@ namespace ixraLix
                 string home = context.GetExternalFilesDir(null).Path;
                 string path = Path.Combine(home, current_template_filename);
 
+                // Create XML
+                cl_dataStructures._returnResponseXml _xmlResponse = _xmlFunctions.xml_convertDashboardTemplateToXML(act_dashboard.dashLayoutList, current_template_version);
+                if (_xmlResponse.result == "ERROR") { throw new Exception(_xmlResponse.message); }
+
                 if (File.Exists(path))
                 {
                     File.Delete(path);
                 }
-
-                // Create XML
-                cl_dataStructures._returnResponseXml _xmlResponse = _xmlFunctions.xml_convertDashboardTemplateToXML(act_dashboard.dashLayoutList, current_template_version);
-                if (_xmlResponse.result == "ERROR") { throw new Exception(_xmlResponse.message); }
 
                 // Write File
                 using (var writer = new System.IO.StreamWriter(path, true))
