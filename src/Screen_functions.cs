@@ -374,7 +374,7 @@ namespace ixraLix {
             _isRunning = true;
             bool tskStarted = false;
             if (_updateFragmentData_task != null) {
-                if (_updateFragmentData_task.Status != TaskStatus.Running) {
+                if (_updateFragmentData_task.IsCompleted) {
                     tskStarted = true;
                 }
             } else {

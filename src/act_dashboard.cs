@@ -550,7 +550,7 @@ namespace ixraLix
             base.OnPause();
         }
         /// <summary>
-        /// Restarts each polling loop unless its task is still Running. Example: pause at t=0 while
+        /// Restarts each polling loop unless its task is still waiting or running. Example: pause at t=0 while
         /// th_relayStateMonitor is halfway through its 2-second sleep, then resume at t=0.5. The
         /// task is still Running, so no second copy starts, and because isBackground is false again
         /// the loop simply carries on. A loop that has already exited is RanToCompletion and is
@@ -563,7 +563,7 @@ namespace ixraLix
             bool relayStateMonitorStatus = false;
             if (_start_relayMonitorTask != null)
             {
-                if (_start_relayMonitorTask.Status != TaskStatus.Running)
+                if (_start_relayMonitorTask.IsCompleted)
                 {
                     relayStateMonitorStatus = true;
                 }
@@ -580,7 +580,7 @@ namespace ixraLix
             bool networkMonitorStatus = false;
             if (_start_networkMonitorTask != null)
             {
-                if (_start_networkMonitorTask.Status != TaskStatus.Running)
+                if (_start_networkMonitorTask.IsCompleted)
                 {
                     networkMonitorStatus = true;
                 }
@@ -598,7 +598,7 @@ namespace ixraLix
             bool systemStatusMonitorStatus = false;
             if (_start_statusMonitorTask != null)
             {
-                if (_start_statusMonitorTask.Status != TaskStatus.Running)
+                if (_start_statusMonitorTask.IsCompleted)
                 {
                     systemStatusMonitorStatus = true;
                 }
@@ -616,7 +616,7 @@ namespace ixraLix
             bool weatherUpdaterStatus = false;
             if (_start_weatherUpdaterTask != null)
             {
-                if (_start_weatherUpdaterTask.Status != TaskStatus.Running)
+                if (_start_weatherUpdaterTask.IsCompleted)
                 {
                     weatherUpdaterStatus = true;
                 }
@@ -636,7 +636,7 @@ namespace ixraLix
             bool weatherDisplayStatus = false;
             if (_start_weatherDisplayTask != null)
             {
-                if (_start_weatherDisplayTask.Status != TaskStatus.Running)
+                if (_start_weatherDisplayTask.IsCompleted)
                 {
                     weatherDisplayStatus = true;
                 }
@@ -646,7 +646,7 @@ namespace ixraLix
                 weatherDisplayStatus = true;
             }
             // displayWeatherText runs as its own task on a new cl_openWeather instance, and is
-            // restarted on the same not-Running rule as the loops.
+            // restarted on the same rule as the loops (only once it has ended).
             if (weatherDisplayStatus)
             {
                 //determine the current weather to display.
@@ -657,7 +657,7 @@ namespace ixraLix
             bool remoteResponderStatus = false;
             if (_start_remoteCommandResponderTask != null)
             {
-                if (_start_remoteCommandResponderTask.Status != TaskStatus.Running)
+                if (_start_remoteCommandResponderTask.IsCompleted)
                 {
                     remoteResponderStatus = true;
                 }
@@ -674,7 +674,7 @@ namespace ixraLix
             bool alarmMonitorTaskStatus = false;
             if (_start_alarmMonitorTask != null)
             {
-                if (_start_alarmMonitorTask.Status != TaskStatus.Running)
+                if (_start_alarmMonitorTask.IsCompleted)
                 {
                     alarmMonitorTaskStatus = true;
                 }
@@ -691,7 +691,7 @@ namespace ixraLix
             bool nodeLogRequesterStatus = false;
             if (_start_nodeLogsRequesterTask != null)
             {
-                if (_start_nodeLogsRequesterTask.Status != TaskStatus.Running)
+                if (_start_nodeLogsRequesterTask.IsCompleted)
                 {
                     nodeLogRequesterStatus = true;
                 }
@@ -707,7 +707,7 @@ namespace ixraLix
             bool systemClockTaskStatus = false;
             if (_start_systemClockTask != null)
             {
-                if (_start_systemClockTask.Status != TaskStatus.Running)
+                if (_start_systemClockTask.IsCompleted)
                 {
                     systemClockTaskStatus = true;
                 }
@@ -1255,8 +1255,8 @@ namespace ixraLix
         }
         /// <summary>
         /// Every 2 seconds, handles a pending shutdown request and, while on the WIFI_SABRE
-        /// network, starts a relay-state refresh as its own task. A refresh that takes longer than
-        /// 2 seconds overlaps the next one.
+        /// network, runs a relay-state refresh as its own task and waits for it, so a refresh that
+        /// takes longer than 2 seconds delays the next one instead of overlapping it.
         /// </summary>
         private void th_relayStateMonitor()
         {
@@ -1305,6 +1305,7 @@ namespace ixraLix
                         {
                             updateRelayState();
                         });
+                        switchDataUpdate.Wait();   // one refresh at a time: a slow node delays the next one
                     }
                 }
                 //2 secs

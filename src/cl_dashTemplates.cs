@@ -113,7 +113,7 @@ namespace ixraLix
 
                 // Delete current file
                 _response = template_deleteCurrent();
-                if (_response.result == "ERROR") { throw new Exception("Error deleting template file: " + _response.message); }
+                if (_response.result == "ERROR" && _response.message != "NOT FOUND") { throw new Exception("Error deleting template file: " + _response.message); }   // no template yet: nothing to delete
             }
             catch (Exception ex_reset)
             {

@@ -64,7 +64,7 @@ namespace ixraLix
 
             if (_updateFragmentData_task != null)
             {
-                if (_updateFragmentData_task.Status != TaskStatus.Running)
+                if (_updateFragmentData_task.IsCompleted)
                 {
                     startTask = true;
                 }

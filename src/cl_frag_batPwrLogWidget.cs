@@ -56,7 +56,7 @@ namespace ixraLix
             if (_updateFragmentData_task != null)
             {
                 // task is not null, so check status to see if it is running.
-                if (_updateFragmentData_task.Status != TaskStatus.Running)
+                if (_updateFragmentData_task.IsCompleted)
                     runTask = true;
             }
             else

@@ -69,7 +69,7 @@ namespace ixraLix
                 if (_buildDashboardTask != null)
                 {
                     // task is not null, so check status to see if it is running.
-                    if (_buildDashboardTask.Status != TaskStatus.Running)
+                    if (_buildDashboardTask.IsCompleted)
                         runDataTask = true;
                 }
                 else

@@ -70,7 +70,7 @@ namespace ixraLix
             {
                 if (_buildDashboardTask != null)
                 {
-                    if (_buildDashboardTask.Status == TaskStatus.Running)
+                    if (!_buildDashboardTask.IsCompleted)
                     {
                         restartTask = false;
                     }

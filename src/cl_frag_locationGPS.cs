@@ -74,7 +74,7 @@ namespace ixraLix
 			{
 				if (_buildDashboardTask != null)
 				{
-					if (_buildDashboardTask.Status != TaskStatus.Running)
+					if (_buildDashboardTask.IsCompleted)
 					{
 						_start_task = true;
 					}

@@ -75,7 +75,7 @@ namespace ixraLix
 
 			if (_updateFragmentData_task != null)
 			{
-				if (_updateFragmentData_task.Status != TaskStatus.Running)
+				if (_updateFragmentData_task.IsCompleted)
 				{
 					_start_task = true;
 				}

@@ -51,7 +51,7 @@ namespace ixraLix
         {
             _isRunning = true;
 
-            if (_updateFragmentData_task == null || _updateFragmentData_task.Status != TaskStatus.Running)
+            if (_updateFragmentData_task == null || _updateFragmentData_task.IsCompleted)
             {
                 _updateFragmentData_task = Task.Run(() => updateFragmentData());
             }

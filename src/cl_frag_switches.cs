@@ -98,7 +98,7 @@ namespace ixraLix
             {
                 if (_buildDashboardTask != null)
                 {
-                    if (_buildDashboardTask.Status == TaskStatus.Running)
+                    if (!_buildDashboardTask.IsCompleted)
                     {
                         restartTask = false;
                     }
