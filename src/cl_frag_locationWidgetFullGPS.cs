@@ -303,10 +303,10 @@ namespace ixraLix
 
 				_val = Math.Abs(_val);
 
-				double _seconds = (_val - Math.Truncate(_val) / 1) * 60;
-				double _minutes = (_seconds - Math.Truncate(_seconds) / 1) * 60;
+				double _minutes = (_val - Math.Truncate(_val) / 1) * 60;
+				double _seconds = (_minutes - Math.Truncate(_minutes) / 1) * 60;
 
-				string _retVal = Math.Truncate(_val).ToString("0°") + " " + Math.Truncate(_seconds).ToString() + "'" + Math.Truncate(_minutes).ToString() + "\" " + _dir;
+				string _retVal = Math.Truncate(_val).ToString("0°") + " " + Math.Truncate(_minutes).ToString() + "'" + Math.Truncate(_seconds).ToString() + "\" " + _dir;
 				
 				return _retVal;
 				
