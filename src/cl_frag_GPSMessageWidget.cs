@@ -61,7 +61,7 @@ namespace ixraLix
 
 			TextView tv_title = view.FindViewById<TextView> (Resource.Id.txt_titlebar_locationGPS_msg_widget);
 
-			ImageView v1 = view.FindViewById<ImageView>(Resource.Id.locationGPSMsg_img_view_footer_left);
+			ImageView img_footerLeft = view.FindViewById<ImageView>(Resource.Id.locationGPSMsg_img_view_footer_left);
 			ImageView v2 = view.FindViewById<ImageView>(Resource.Id.locationGPSMsg_img_view_footer_right);
 
 			TextView h1 = view.FindViewById<TextView>(Resource.Id.locationGPSMsg_txtv_footer_left);
@@ -101,8 +101,8 @@ namespace ixraLix
 
 				if (!act_dashboard.isTablet)
 				{
-					v1.ScaleX = (float)2;
-					v1.ScaleY = (float)2;
+					img_footerLeft.ScaleX = (float)2;
+					img_footerLeft.ScaleY = (float)2;
 
 					v2.ScaleX = (float)2;
 					v2.ScaleY = (float)2;
@@ -139,7 +139,7 @@ namespace ixraLix
 
 
 
-				v1.Click += (sender,e) => {
+				img_footerLeft.Click += (sender,e) => {
 
 					
 					send_message ("BUTTON_1");
