@@ -62,7 +62,7 @@ namespace ixraLix
 			TextView tv_title = view.FindViewById<TextView> (Resource.Id.txt_titlebar_locationGPS_msg_widget);
 
 			ImageView img_footerLeft = view.FindViewById<ImageView>(Resource.Id.locationGPSMsg_img_view_footer_left);
-			ImageView v2 = view.FindViewById<ImageView>(Resource.Id.locationGPSMsg_img_view_footer_right);
+			ImageView img_footerRight = view.FindViewById<ImageView>(Resource.Id.locationGPSMsg_img_view_footer_right);
 
 			TextView h1 = view.FindViewById<TextView>(Resource.Id.locationGPSMsg_txtv_footer_left);
 			TextView h2 = view.FindViewById<TextView>(Resource.Id.locationGPSMsg_txtv_footer_right);
@@ -104,8 +104,8 @@ namespace ixraLix
 					img_footerLeft.ScaleX = (float)2;
 					img_footerLeft.ScaleY = (float)2;
 
-					v2.ScaleX = (float)2;
-					v2.ScaleY = (float)2;
+					img_footerRight.ScaleX = (float)2;
+					img_footerRight.ScaleY = (float)2;
 
 					h1.SetTextSize(Android.Util.ComplexUnitType.Sp, 20f);
 					h2.SetTextSize(Android.Util.ComplexUnitType.Sp, 20f);
@@ -145,7 +145,7 @@ namespace ixraLix
 					send_message ("BUTTON_1");
 				};
 
-				v2.Click += (sender,e) => {
+				img_footerRight.Click += (sender,e) => {
 
 					send_message ("BUTTON_2");
 				};
