@@ -64,12 +64,12 @@ namespace ixraLix
 			ImageView img_footerLeft = view.FindViewById<ImageView>(Resource.Id.locationGPSMsg_img_view_footer_left);
 			ImageView img_footerRight = view.FindViewById<ImageView>(Resource.Id.locationGPSMsg_img_view_footer_right);
 
-			TextView h1 = view.FindViewById<TextView>(Resource.Id.locationGPSMsg_txtv_footer_left);
+			TextView tv_footerLeft = view.FindViewById<TextView>(Resource.Id.locationGPSMsg_txtv_footer_left);
 			TextView h2 = view.FindViewById<TextView>(Resource.Id.locationGPSMsg_txtv_footer_right);
 
 
 			tv_title.Text = string.Empty;
-			h1.Text = string.Empty;
+			tv_footerLeft.Text = string.Empty;
 			h2.Text = string.Empty;
 
 
@@ -95,7 +95,7 @@ namespace ixraLix
 
 
 				tv_title.Text = _title;
-				h1.Text = _footer_1;
+				tv_footerLeft.Text = _footer_1;
 				h2.Text = _footer_2;
 
 
@@ -107,7 +107,7 @@ namespace ixraLix
 					img_footerRight.ScaleX = (float)2;
 					img_footerRight.ScaleY = (float)2;
 
-					h1.SetTextSize(Android.Util.ComplexUnitType.Sp, 20f);
+					tv_footerLeft.SetTextSize(Android.Util.ComplexUnitType.Sp, 20f);
 					h2.SetTextSize(Android.Util.ComplexUnitType.Sp, 20f);
 				}
 				
