@@ -65,12 +65,12 @@ namespace ixraLix
 			ImageView img_footerRight = view.FindViewById<ImageView>(Resource.Id.locationGPSMsg_img_view_footer_right);
 
 			TextView tv_footerLeft = view.FindViewById<TextView>(Resource.Id.locationGPSMsg_txtv_footer_left);
-			TextView h2 = view.FindViewById<TextView>(Resource.Id.locationGPSMsg_txtv_footer_right);
+			TextView tv_footerRight = view.FindViewById<TextView>(Resource.Id.locationGPSMsg_txtv_footer_right);
 
 
 			tv_title.Text = string.Empty;
 			tv_footerLeft.Text = string.Empty;
-			h2.Text = string.Empty;
+			tv_footerRight.Text = string.Empty;
 
 
 			if (act_dashboard.isTablet)
@@ -96,7 +96,7 @@ namespace ixraLix
 
 				tv_title.Text = _title;
 				tv_footerLeft.Text = _footer_1;
-				h2.Text = _footer_2;
+				tv_footerRight.Text = _footer_2;
 
 
 				if (!act_dashboard.isTablet)
@@ -108,7 +108,7 @@ namespace ixraLix
 					img_footerRight.ScaleY = (float)2;
 
 					tv_footerLeft.SetTextSize(Android.Util.ComplexUnitType.Sp, 20f);
-					h2.SetTextSize(Android.Util.ComplexUnitType.Sp, 20f);
+					tv_footerRight.SetTextSize(Android.Util.ComplexUnitType.Sp, 20f);
 				}
 				
 
