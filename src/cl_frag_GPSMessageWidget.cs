@@ -230,8 +230,8 @@ namespace ixraLix
 				alert_confirm.SetPositiveButton("Ok", (senderAlert, args) => {											
 
 					// Start code to create thread here
-					Thread thlogin = new Thread(() => cmd_SendGpsMessage(_button));
-					thlogin.Start();
+					Thread thSendMessage = new Thread(() => cmd_SendGpsMessage(_button));
+					thSendMessage.Start();
 					// End of code to create thread here.							
 
 				});
