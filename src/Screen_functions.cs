@@ -372,15 +372,15 @@ namespace ixraLix {
 
         public override void OnResume() {
             _isRunning = true;
-            bool tskStarted = false;
+            bool _start_task = false;
             if (_updateFragmentData_task != null) {
                 if (_updateFragmentData_task.IsCompleted) {
-                    tskStarted = true;
+                    _start_task = true;
                 }
             } else {
-                tskStarted = true;
+                _start_task = true;
             }
-            if (tskStarted) {
+            if (_start_task) {
                 _updateFragmentData_task = Task.Run(() => updateFragmentData());
             }
             base.OnResume();
