@@ -221,7 +221,7 @@ namespace ixraLix {
         private string _item_title;
         private string _item_value;
 
-        private string _old_vlaue;
+        private string _old_value;
 
         private string adc_value0;
         private string adc_value1;
@@ -306,7 +306,7 @@ namespace ixraLix {
                         });
                         break;
                 }
-                _old_vlaue = _item_value;
+                _old_value = _item_value;
             }
             if ((_item_title != null) && (_item_title.Length > 0)) {
                 _tv_title.Text = _item_title;
