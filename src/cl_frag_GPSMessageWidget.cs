@@ -101,11 +101,11 @@ namespace ixraLix
 
 				if (!act_dashboard.isTablet)
 				{
-					img_footerLeft.ScaleX = (float)2;
-					img_footerLeft.ScaleY = (float)2;
+					img_footerLeft.ScaleX = 2;
+					img_footerLeft.ScaleY = 2;
 
-					img_footerRight.ScaleX = (float)2;
-					img_footerRight.ScaleY = (float)2;
+					img_footerRight.ScaleX = 2;
+					img_footerRight.ScaleY = 2;
 
 					tv_footerLeft.SetTextSize(Android.Util.ComplexUnitType.Sp, 20f);
 					tv_footerRight.SetTextSize(Android.Util.ComplexUnitType.Sp, 20f);

@@ -119,7 +119,7 @@ namespace ixraLix
 							float _newZoom;
 							if (_zoomSet == false)
 							{
-								_newZoom = (float)11;
+								_newZoom = 11;
 								_zoomSet = true;
 							}
 							else
