@@ -934,8 +934,8 @@ namespace ixraLix
         /// </summary>
         /// <param name="_endpointIPAddress">destination IP address</param>
         /// <param name="_deviceType">sender device type</param>
-        /// <param name="componentGuid">target guid for the remote route</param>
-        public cl_dataStructures._returnResponse tcp_command_SWITCH_RELAY_ALL_OFF(string _endpointIPAddress, string _deviceType, string componentGuid)
+        /// <param name="_node_guid">node guid</param>
+        public cl_dataStructures._returnResponse tcp_command_SWITCH_RELAY_ALL_OFF(string _endpointIPAddress, string _deviceType, string _node_guid)
         {
             cl_dataStructures._returnResponse _result;
             _result = new cl_dataStructures._returnResponse();
@@ -1005,7 +1005,7 @@ namespace ixraLix
                                 //declare utf-16, remove EOF
                                 _xmlCommand.xml = _xmlCommand.xml.Replace("utf-8", "utf-16");
                                 _xmlCommand.xml = _xmlCommand.xml.Replace("<EOF>", string.Empty);
-                                cl_dataStructures.wcf_sendRemoteCommandResponse _remoteSendResult = _webServiceObj.wcf_sendRemoteCommand(_xmlCommand.xml, componentGuid);
+                                cl_dataStructures.wcf_sendRemoteCommandResponse _remoteSendResult = _webServiceObj.wcf_sendRemoteCommand(_xmlCommand.xml, _node_guid);
 
                                 if (_remoteSendResult.result != "OK")
                                 {
