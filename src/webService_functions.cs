@@ -259,17 +259,17 @@ namespace ixraLix {
         const string TAG = "firebaseMessagingService";
 
         public override void OnMessageReceived(RemoteMessage message) {
-            string _t = string.Empty;
+            string _ttl = string.Empty;
             string _m = string.Empty;
             string _r = string.Empty;
 
-            message.Data.TryGetValue("TTL", out _t);
+            message.Data.TryGetValue("TTL", out _ttl);
             message.Data.TryGetValue("BDY", out _m);
             message.Data.TryGetValue("TAG", out _r);
 
             cl_notification _notification = new cl_notification();
             cl_dataStructures._nodeAlarmsClass _alarmData = new _nodeAlarmsClass();
-            cl_dataStructures._returnResponse _ret = _notification.notification_remoteMessageParser(_r, _t, _m, ref _alarmData);
+            cl_dataStructures._returnResponse _ret = _notification.notification_remoteMessageParser(_r, _ttl, _m, ref _alarmData);
         }
     }
 }
