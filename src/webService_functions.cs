@@ -261,15 +261,15 @@ namespace ixraLix {
         public override void OnMessageReceived(RemoteMessage message) {
             string _ttl = string.Empty;
             string _body = string.Empty;
-            string _r = string.Empty;
+            string _tag = string.Empty;
 
             message.Data.TryGetValue("TTL", out _ttl);
             message.Data.TryGetValue("BDY", out _body);
-            message.Data.TryGetValue("TAG", out _r);
+            message.Data.TryGetValue("TAG", out _tag);
 
             cl_notification _notification = new cl_notification();
             cl_dataStructures._nodeAlarmsClass _alarmData = new _nodeAlarmsClass();
-            cl_dataStructures._returnResponse _ret = _notification.notification_remoteMessageParser(_r, _ttl, _body, ref _alarmData);
+            cl_dataStructures._returnResponse _ret = _notification.notification_remoteMessageParser(_tag, _ttl, _body, ref _alarmData);
         }
     }
 }
