@@ -68,16 +68,16 @@ namespace ixraLix {
             string _encryptedNodeGuid = string.Empty;
             string _encryptedAppRegistrationGuid = string.Empty;
 
-            string _escape = string.Empty;
+            string _encryptResult = string.Empty;
             try {
-                _escape = _genFunctions.encr_encrypt_CBC(act_dashboard.remoteAccessRegistrationGUID, "YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_IV", ref _encryptedAppRegistrationGuid);
-                if (_escape != "OK") {
-                    throw new System.Exception(_escape);
+                _encryptResult = _genFunctions.encr_encrypt_CBC(act_dashboard.remoteAccessRegistrationGUID, "YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_IV", ref _encryptedAppRegistrationGuid);
+                if (_encryptResult != "OK") {
+                    throw new System.Exception(_encryptResult);
                 }
                 _data.Cmd_appRegistrationGuid = _encryptedAppRegistrationGuid;
-                _escape = _genFunctions.encr_encrypt_CBC(_nodeGuid, "YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_IV", ref _encryptedNodeGuid);
-                if (_escape != "OK") {
-                    throw new System.Exception(_escape);
+                _encryptResult = _genFunctions.encr_encrypt_CBC(_nodeGuid, "YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_IV", ref _encryptedNodeGuid);
+                if (_encryptResult != "OK") {
+                    throw new System.Exception(_encryptResult);
                 }
                 _data.Cmd_nodeGuid = _encryptedNodeGuid;
 
@@ -118,20 +118,20 @@ namespace ixraLix {
             string _encryptedCmdGuid = string.Empty;
             string _encryptedAppRegistrationGuid = string.Empty;
 
-            string _escape = string.Empty;
+            string _encryptResult = string.Empty;
             try
             {
-                _escape = _genFunctions.encr_encrypt_CBC(act_dashboard.remoteAccessRegistrationGUID, "YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_IV", ref _encryptedAppRegistrationGuid);
-                if (_escape != "OK")
+                _encryptResult = _genFunctions.encr_encrypt_CBC(act_dashboard.remoteAccessRegistrationGUID, "YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_IV", ref _encryptedAppRegistrationGuid);
+                if (_encryptResult != "OK")
                 {
-                    throw new System.Exception(_escape);
+                    throw new System.Exception(_encryptResult);
                 }
                 _data.Cmd_appRegistrationGuid = _encryptedAppRegistrationGuid;
 
-                _escape = _genFunctions.encr_encrypt_CBC(_cmdGuid, "YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_IV", ref _encryptedCmdGuid);
-                if (_escape != "OK")
+                _encryptResult = _genFunctions.encr_encrypt_CBC(_cmdGuid, "YOUR_ENCRYPTION_KEY", "YOUR_ENCRYPTION_IV", ref _encryptedCmdGuid);
+                if (_encryptResult != "OK")
                 {
-                    throw new System.Exception(_escape);
+                    throw new System.Exception(_encryptResult);
                 }
                 _data.Cmd_guid = _encryptedCmdGuid;
                 _data.Cmd_psk = _genFunctions.encr_getPSK();
