@@ -121,15 +121,15 @@ namespace ixraLix
                             Android.Support.V4.App.Fragment fr = fm.FindFragmentByTag("ALARM_EVENT_LIST");
                             if (fr == null)
                             {
-                                Bundle argss = new Bundle();
-                                argss.PutString("NODE_GUID", act_dashboard.currentNodeGuid);
-                                argss.PutString("WIDGET_TYPE", "ALARM_EVENT_LIST");
-                                argss.PutString("WIDGET_TITLE", "Alarm Events List");
-                                argss.PutString("SENDER", frag_name);
+                                Bundle args = new Bundle();
+                                args.PutString("NODE_GUID", act_dashboard.currentNodeGuid);
+                                args.PutString("WIDGET_TYPE", "ALARM_EVENT_LIST");
+                                args.PutString("WIDGET_TITLE", "Alarm Events List");
+                                args.PutString("SENDER", frag_name);
 
                                 cl_frag_alarmEventWidget addtype = new cl_frag_alarmEventWidget();
 
-                                addtype.Arguments = argss;
+                                addtype.Arguments = args;
 
                                 Android.Support.V4.App.FragmentTransaction ft = this.FragmentManager.BeginTransaction();
                                 ft.Replace(Resource.Id.ll_colAlarmsID, addtype, "ALARM_EVENT_LIST");
@@ -139,15 +139,15 @@ namespace ixraLix
                             Android.Support.V4.App.Fragment frgg = fm.FindFragmentByTag("ALARM_HISTORY_LOG");
                             if (frgg == null)
                             {
-                                Bundle argss = new Bundle();
-                                argss.PutString("NODE_GUID", act_dashboard.currentNodeGuid);
-                                argss.PutString("WIDGET_TYPE", "ALARM_HISTORY_LOG");
-                                argss.PutString("WIDGET_TITLE", "Alarm History Log");
-                                argss.PutString("SENDER", frag_name);
+                                Bundle args = new Bundle();
+                                args.PutString("NODE_GUID", act_dashboard.currentNodeGuid);
+                                args.PutString("WIDGET_TYPE", "ALARM_HISTORY_LOG");
+                                args.PutString("WIDGET_TITLE", "Alarm History Log");
+                                args.PutString("SENDER", frag_name);
 
                                 cl_frag_alarmLogWidget addtype = new cl_frag_alarmLogWidget();
 
-                                addtype.Arguments = argss;
+                                addtype.Arguments = args;
 
                                 Android.Support.V4.App.FragmentTransaction ft = this.FragmentManager.BeginTransaction();
                                 ft.Replace(Resource.Id.ll_colAlarmsHistLogID, addtype, "ALARM_HISTORY_LOG");
