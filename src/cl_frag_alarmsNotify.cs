@@ -127,12 +127,12 @@ namespace ixraLix
                                 args.PutString("WIDGET_TITLE", "Alarm Events List");
                                 args.PutString("SENDER", frag_name);
 
-                                cl_frag_alarmEventWidget addtype = new cl_frag_alarmEventWidget();
+                                cl_frag_alarmEventWidget alarmEvent_frag = new cl_frag_alarmEventWidget();
 
-                                addtype.Arguments = args;
+                                alarmEvent_frag.Arguments = args;
 
                                 Android.Support.V4.App.FragmentTransaction ft = this.FragmentManager.BeginTransaction();
-                                ft.Replace(Resource.Id.ll_colAlarmsID, addtype, "ALARM_EVENT_LIST");
+                                ft.Replace(Resource.Id.ll_colAlarmsID, alarmEvent_frag, "ALARM_EVENT_LIST");
                                 ft.Commit();
                             }
 
@@ -145,12 +145,12 @@ namespace ixraLix
                                 args.PutString("WIDGET_TITLE", "Alarm History Log");
                                 args.PutString("SENDER", frag_name);
 
-                                cl_frag_alarmLogWidget addtype = new cl_frag_alarmLogWidget();
+                                cl_frag_alarmLogWidget alarmLog_frag = new cl_frag_alarmLogWidget();
 
-                                addtype.Arguments = args;
+                                alarmLog_frag.Arguments = args;
 
                                 Android.Support.V4.App.FragmentTransaction ft = this.FragmentManager.BeginTransaction();
-                                ft.Replace(Resource.Id.ll_colAlarmsHistLogID, addtype, "ALARM_HISTORY_LOG");
+                                ft.Replace(Resource.Id.ll_colAlarmsHistLogID, alarmLog_frag, "ALARM_HISTORY_LOG");
                                 ft.Commit();
                             }
 
