@@ -118,8 +118,8 @@ namespace ixraLix
                     {
                         if (act_dashboard.currentNodeGuid.Length > 0)
                         {
-                            Android.Support.V4.App.Fragment fr = fm.FindFragmentByTag("ALARM_EVENT_LIST");
-                            if (fr == null)
+                            Android.Support.V4.App.Fragment alarmEvent = fm.FindFragmentByTag("ALARM_EVENT_LIST");
+                            if (alarmEvent == null)
                             {
                                 Bundle args = new Bundle();
                                 args.PutString("NODE_GUID", act_dashboard.currentNodeGuid);
@@ -136,8 +136,8 @@ namespace ixraLix
                                 ft.Commit();
                             }
 
-                            Android.Support.V4.App.Fragment frgg = fm.FindFragmentByTag("ALARM_HISTORY_LOG");
-                            if (frgg == null)
+                            Android.Support.V4.App.Fragment alarmLog = fm.FindFragmentByTag("ALARM_HISTORY_LOG");
+                            if (alarmLog == null)
                             {
                                 Bundle args = new Bundle();
                                 args.PutString("NODE_GUID", act_dashboard.currentNodeGuid);
