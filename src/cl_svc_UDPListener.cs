@@ -53,7 +53,7 @@ namespace ixraLix
 
         private void th_udpMonitor()
         {
-            bool sentMessage = false;
+            bool listenerRestarted = false;
 
             /*******************************************/
             /*        Init UDP Listener          */
@@ -65,20 +65,20 @@ namespace ixraLix
                 if (ScreenStateReceiver.isScreenOn)
                 {
                     Android.Util.Log.Debug(TAG, "******************************************************************  Screen State is now On");
-                    sentMessage = false;
+                    listenerRestarted = false;
                 }
                 if (!ScreenStateReceiver.isScreenOn)
                 {
                     Android.Util.Log.Debug(TAG, "******************************************************************  Screen State is now Off");
 
                     // put the one time code in here.
-                    if (!sentMessage)
+                    if (!listenerRestarted)
                     {
                         localEP = null;
                         PrepareClient(udp_port);
 
                         Android.Util.Log.Debug(TAG, "******************************************************************  Started UDP Listener");
-                        sentMessage = true;
+                        listenerRestarted = true;
                     }
                 }
 
