@@ -81,7 +81,7 @@ namespace ixraLix
 
                                     Notification _notification;
 
-                                    if ((int)Android.OS.Build.VERSION.SdkInt >= 26)  // android api version 26 is Android Oreo 8.0 - these are things that are specific to 8.0 and later
+                                    if (Android.OS.Build.VERSION.SdkInt >= BuildVersionCodes.O)  // android api version 26 is Android Oreo 8.0 - these are things that are specific to 8.0 and later
                                     {
                                         _builder.SetChannelId(_channelId);
                                         NotificationChannel _notificationChannel = new NotificationChannel(_channelId, _channelName, NotificationImportance.High);
