@@ -141,7 +141,6 @@ namespace ixraLix
             try
             {
                 cl_dataStructures._nodesConfigClass thisNodeConfig = act_dashboard.nodesConfig.Find(x => x.node_guid == _node_guid);
-                string[] _arrayItems = new string[_alarmEventItems.Count];
 
                 if (thisNodeConfig != null)
                 {
@@ -170,8 +169,7 @@ namespace ixraLix
                 }
                 
 
-                _arrayItems = new string[_alarmEventItems.Count];
-                _arrayItems = _alarmEventItems.ToArray();
+                string[] _arrayItems = _alarmEventItems.ToArray();
                 
                 ListView _lv_alarmEventItems = View.FindViewById<ListView>(Resource.Id.lvAlarmEventID);
                 var _listAdapter = new ArrayAdapter<string>(Activity, Android.Resource.Layout.SimpleListItem1, _arrayItems);

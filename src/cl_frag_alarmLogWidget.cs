@@ -170,8 +170,7 @@ namespace ixraLix
                     _alarmLogItems.Add("No Log Items Found");
                 }
                 
-                string[] _arrayItems = new string[_alarmLogItems.Count];
-                _arrayItems = _alarmLogItems.ToArray();
+                string[] _arrayItems = _alarmLogItems.ToArray();
                 
                 ListView _lv_logItems = View.FindViewById<ListView>(Resource.Id.lvAlarmLogID);
                 var _listAdapter = new ArrayAdapter<string>(Activity, Android.Resource.Layout.SimpleListItem1, _arrayItems);
