@@ -91,31 +91,32 @@ namespace ixraLix
             {
                 // The tag comparison is exact and case-sensitive, like the container-id switches
                 // in build_dashboard. For example, a fragment added with tag REMOTE_CONTROL_AC on
-                // a tablet inflates 2130968657, and the same tag on a phone inflates 2130968656.
+                // a tablet inflates layout_remotecontrol_ac_tablet, and the same tag on a phone
+                // inflates layout_remotecontrol_ac_phone.
                 switch (this.Tag)
                 {
                     case "REMOTE_CONTROL_TV_A":
                         // The tablet REMOTE_CONTROL_TV_A layout; the default branch below inflates
                         // this same resource id.
-                        view = inflater.Inflate(2130968664, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_tv_tablet_a, container, false);
                         break;
                     case "REMOTE_CONTROL_TV_B":
-                        view = inflater.Inflate(2130968665, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_tv_tablet_b, container, false);
                         break;
                     case "REMOTE_CONTROL_AC":
-                        view = inflater.Inflate(2130968657, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_ac_tablet, container, false);
                         break;
                     case "REMOTE_CONTROL_MP":
-                        view = inflater.Inflate(2130968659, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_mp_tablet, container, false);
                         break;
                     case "REMOTE_CONTROL_SAT":
-                        view = inflater.Inflate(2130968661, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_sat_tablet, container, false);
                         break;
                     // Any other tag, including a null one (a C# switch on a null string goes to
                     // default), falls back to the same tablet layout as REMOTE_CONTROL_TV_A, so
                     // the view is always non-null.
                     default:
-                        view = inflater.Inflate(2130968664, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_tv_tablet_a, container, false);
                         break;
                 }//switch
             }//if
@@ -126,24 +127,24 @@ namespace ixraLix
                 switch (this.Tag)
                 {
                     case "REMOTE_CONTROL_TV_A":
-                        view = inflater.Inflate(2130968662, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_tv_phone_a, container, false);
                         break;
                     case "REMOTE_CONTROL_TV_B":
-                        view = inflater.Inflate(2130968663, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_tv_phone_b, container, false);
                         break;
                     case "REMOTE_CONTROL_AC":
-                        view = inflater.Inflate(2130968656, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_ac_phone, container, false);
                         break;
                     case "REMOTE_CONTROL_MP":
-                        view = inflater.Inflate(2130968658, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_mp_phone, container, false);
                         break;
                     case "REMOTE_CONTROL_SAT":
-                        view = inflater.Inflate(2130968660, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_sat_phone, container, false);
                         break;
                     // Unknown or null tags fall back to the phone layout used for
                     // REMOTE_CONTROL_TV_A, mirroring the tablet default.
                     default:
-                        view = inflater.Inflate(2130968662, container, false);
+                        view = inflater.Inflate(Resource.Layout.layout_remotecontrol_tv_phone_a, container, false);
                         break;
                 }//switch
             }//else
