@@ -361,8 +361,8 @@ namespace ixraLix
                                         {
                                             #region KEY_PWR_ON
                                             // POWER_ON on a tablet goes to the first id of each
-                                            // tag's block of eight, for example 2131493256 for
-                                            // TV_A. On a phone the same tag uses 2131493262, the
+                                            // tag's block of eight, for example remote_tva_slot0 for
+                                            // TV_A. On a phone the same tag uses remote_tva_slot6, the
                                             // id a tablet uses for VOLUME_DOWN on TV_A, so a given
                                             // container id sits in a different place in the two
                                             // layout sets.
@@ -378,19 +378,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493256;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493264;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493232;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493240;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493248;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot0;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -398,24 +398,24 @@ namespace ixraLix
                                                 {
                                                     // Phone ids for each tag stay in the same block of
                                                     // eight as the tablet ids, for example AC within
-                                                    // 2131493232 to 2131493239, but the position inside
+                                                    // remote_ac_slot0 to remote_ac_slot7, but the position inside
                                                     // the block differs per command.
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493262;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493270;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493238;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493246;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493254;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot6;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -474,27 +474,27 @@ namespace ixraLix
                                             #endregion
                                             #region KEY_PWR_OFF
                                             // POWER_OFF takes the fifth id of each tablet block,
-                                            // for example 2131493260 for TV_A, and the last id of
-                                            // each phone block, for example 2131493263 for TV_A.
+                                            // for example remote_tva_slot4 for TV_A, and the last id of
+                                            // each phone block, for example remote_tva_slot7 for TV_A.
                                             case "POWER_OFF":
                                                 if (act_dashboard.isTablet)
                                                 {
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493260;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot4;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493268;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot4;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493236;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot4;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493244;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot4;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493252;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot4;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -503,19 +503,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493263;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493271;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493239;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493247;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493255;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot7;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -552,7 +552,7 @@ namespace ixraLix
                                             #region KEY_VOLUP_ON
                                             // VOLUME_UP shares its container ids with
                                             // TEMPERATURE_UP in both layout sets, for example
-                                            // 2131493258 on a tablet TV_A. Because Replace clears
+                                            // remote_tva_slot2 on a tablet TV_A. Because Replace clears
                                             // the container, a device listing both commands ends
                                             // up with the button committed last in that slot,
                                             // while the two tags are still checked separately.
@@ -562,19 +562,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493258;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493266;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493234;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493242;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493250;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot2;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -583,19 +583,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493256;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493264;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493232;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493240;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493248;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot0;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -629,9 +629,9 @@ namespace ixraLix
                                             #endregion
                                             #region KEY_VOLDOWN_ON
                                             // VOLUME_DOWN uses the seventh id of each tablet
-                                            // block, for example 2131493262 for TV_A, and the
+                                            // block, for example remote_tva_slot6 for TV_A, and the
                                             // third id of each phone block, for example
-                                            // 2131493258; TEMPERATURE_DOWN reuses exactly these
+                                            // remote_tva_slot2; TEMPERATURE_DOWN reuses exactly these
                                             // ids.
                                             case "VOLUME_DOWN":
                                                 if (act_dashboard.isTablet)
@@ -639,19 +639,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493262;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493270;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493238;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493246;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493254;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot6;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -660,19 +660,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493258;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493266;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493234;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493242;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493250;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot2;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -704,8 +704,8 @@ namespace ixraLix
                                             #endregion
                                             #region KEY_CHANUP_ON
                                             // CHANNEL_UP takes the fourth tablet id, for example
-                                            // 2131493259 for TV_A, and the second phone id, for
-                                            // example 2131493257. FAN_UP uses the same ids, and so
+                                            // remote_tva_slot3 for TV_A, and the second phone id, for
+                                            // example remote_tva_slot1. FAN_UP uses the same ids, and so
                                             // do the COOL and HOT cases for every tag except
                                             // REMOTE_CONTROL_AC.
                                             case "CHANNEL_UP":
@@ -714,19 +714,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493259;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493267;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493235;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493243;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493251;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot3;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -735,19 +735,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493257;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493265;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493233;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493241;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493249;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot1;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -780,8 +780,8 @@ namespace ixraLix
                                             #endregion
                                             #region KEY_CHANDOWN_ON
                                             // CHANNEL_DOWN takes the last tablet id, for example
-                                            // 2131493263 for TV_A, and the fourth phone id, for
-                                            // example 2131493259; FAN_DOWN repeats these ids in
+                                            // remote_tva_slot7 for TV_A, and the fourth phone id, for
+                                            // example remote_tva_slot3; FAN_DOWN repeats these ids in
                                             // both layout sets.
                                             case "CHANNEL_DOWN":
                                                 if (act_dashboard.isTablet)
@@ -789,19 +789,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493263;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493271;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493239;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493247;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493255;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot7;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -810,19 +810,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493259;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493267;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493235;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493243;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493251;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot3;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -854,8 +854,8 @@ namespace ixraLix
                                                 break;
                                             #endregion
                                             #region KEY_TEMP_UP_ON
-                                            // TEMPERATURE_UP copies the VOLUME_UP ids: 2131493234
-                                            // on a tablet AC remote and 2131493232 on a phone AC
+                                            // TEMPERATURE_UP copies the VOLUME_UP ids: remote_ac_slot2
+                                            // on a tablet AC remote and remote_ac_slot0 on a phone AC
                                             // remote, so on an air conditioner the temperature and
                                             // volume commands target the same slot.
                                             case "TEMPERATURE_UP":
@@ -864,19 +864,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493258;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493266;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493234;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493242;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493250;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot2;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -885,19 +885,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493256;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493264;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493232;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493240;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot0;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493248;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot0;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -930,7 +930,7 @@ namespace ixraLix
                                             #endregion
                                             #region KEY_TEMP_DOWN_ON
                                             // TEMPERATURE_DOWN copies the VOLUME_DOWN ids:
-                                            // 2131493238 on a tablet AC remote and 2131493234 on a
+                                            // remote_ac_slot6 on a tablet AC remote and remote_ac_slot2 on a
                                             // phone AC remote.
                                             case "TEMPERATURE_DOWN":
                                                 if (act_dashboard.isTablet)
@@ -938,19 +938,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493262;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493270;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493238;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493246;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493254;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot6;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -959,19 +959,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493258;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493266;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493234;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493242;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493250;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot2;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -1004,7 +1004,7 @@ namespace ixraLix
                                             #endregion
                                             #region KEY_FANUP_ON
                                             // FAN_UP uses the CHANNEL_UP ids, for example
-                                            // 2131493235 on a tablet AC remote and 2131493233 on a
+                                            // remote_ac_slot3 on a tablet AC remote and remote_ac_slot1 on a
                                             // phone AC remote.
                                             case "FAN_UP":
                                                 if (act_dashboard.isTablet)
@@ -1012,19 +1012,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493259;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493267;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493235;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493243;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493251;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot3;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -1033,19 +1033,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493257;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493265;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493233;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493241;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493249;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot1;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -1076,8 +1076,8 @@ namespace ixraLix
                                             #region KEY_COOLXX18_ON
                                             // The COOL and HOT cases differ from each other only
                                             // in their AC entries. COOL_18_LOW on an AC tablet
-                                            // gets 2131493233, an id no other command uses on that
-                                            // layout; on an AC phone it gets 2131493234, which it
+                                            // gets remote_ac_slot1, an id no other command uses on that
+                                            // layout; on an AC phone it gets remote_ac_slot2, which it
                                             // shares with VOLUME_DOWN and TEMPERATURE_DOWN.
                                             case "COOL_18_LOW":
                                                 if (act_dashboard.isTablet)
@@ -1085,19 +1085,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493259;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493267;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493233;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493243;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493251;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot3;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -1106,19 +1106,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493257;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493265;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493234;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493241;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493249;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot1;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -1150,8 +1150,8 @@ namespace ixraLix
                                                 break;
                                             #endregion
                                             #region KEY_COOLXX18_ON
-                                            // COOL_18_HIGH: the tablet AC id 2131493237 is shared
-                                            // with no other command; the phone AC id 2131493235 is
+                                            // COOL_18_HIGH: the tablet AC id remote_ac_slot5 is shared
+                                            // with no other command; the phone AC id remote_ac_slot3 is
                                             // shared with CHANNEL_DOWN and FAN_DOWN.
                                             case "COOL_18_HIGH":
                                                 if (act_dashboard.isTablet)
@@ -1159,19 +1159,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493259;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493267;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493237;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot5;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493243;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493251;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot3;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -1180,19 +1180,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493257;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493265;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493235;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493241;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493249;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot1;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -1221,28 +1221,28 @@ namespace ixraLix
                                                 break;
                                             #endregion
                                             #region KEY_COOLXX21_ON
-                                            // COOL_21_LOW: the tablet AC id 2131493234 is the
+                                            // COOL_21_LOW: the tablet AC id remote_ac_slot2 is the
                                             // TEMPERATURE_UP and VOLUME_UP slot; the phone AC id
-                                            // 2131493236 is used by no other command.
+                                            // remote_ac_slot4 is used by no other command.
                                             case "COOL_21_LOW":
                                                 if (act_dashboard.isTablet)
                                                 {
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493259;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493267;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493234;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot2;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493243;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493251;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot3;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -1251,19 +1251,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493257;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493265;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493236;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot4;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493241;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493249;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot1;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -1292,28 +1292,28 @@ namespace ixraLix
                                                 break;
                                             #endregion
                                             #region KEY_COOLXX21_ON
-                                            // COOL_21_HIGH: the tablet AC id 2131493238 is shared
+                                            // COOL_21_HIGH: the tablet AC id remote_ac_slot6 is shared
                                             // with TEMPERATURE_DOWN and VOLUME_DOWN; the phone AC
-                                            // id 2131493237 belongs to this command alone.
+                                            // id remote_ac_slot5 belongs to this command alone.
                                             case "COOL_21_HIGH":
                                                 if (act_dashboard.isTablet)
                                                 {
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493259;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493267;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493238;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493243;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493251;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot3;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -1322,19 +1322,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493257;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493265;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493237;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot5;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493241;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493249;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot1;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -1363,7 +1363,7 @@ namespace ixraLix
                                                 break;
                                             #endregion
                                             #region KEY_HOTXX25_ON
-                                            // HOT_25_LOW: the tablet AC id 2131493235 is shared
+                                            // HOT_25_LOW: the tablet AC id remote_ac_slot3 is shared
                                             // with CHANNEL_UP and FAN_UP.
                                             case "HOT_25_LOW":
                                                 if (act_dashboard.isTablet)
@@ -1371,19 +1371,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493259;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493267;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493235;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493243;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493251;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot3;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -1392,23 +1392,23 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493257;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493265;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot1;
                                                             break;
-                                                        // On a phone the AC id 2131493238 is also the one
+                                                        // On a phone the AC id remote_ac_slot6 is also the one
                                                         // POWER_ON uses for AC, so when both commands are
                                                         // configured the later Replace leaves only one of
                                                         // those two buttons in that slot.
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493238;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot6;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493241;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493249;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot1;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -1437,7 +1437,7 @@ namespace ixraLix
                                                 break;
                                             #endregion
                                             #region KEY_HOT25_ON
-                                            // HOT_25_HIGH: the tablet AC id 2131493239 is the
+                                            // HOT_25_HIGH: the tablet AC id remote_ac_slot7 is the
                                             // CHANNEL_DOWN and FAN_DOWN slot; on a phone the same
                                             // id is the POWER_OFF slot for AC.
                                             case "HOT_25_HIGH":
@@ -1446,19 +1446,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493259;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493267;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493239;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493243;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493251;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot3;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -1467,19 +1467,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493257;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493265;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493239;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493241;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot1;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493249;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot1;
                                                             break;
                                                     }//switch
                                                 }//else
@@ -1510,27 +1510,27 @@ namespace ixraLix
 
                                             #region KEY_FANDOWN_ON
                                             // FAN_DOWN repeats the CHANNEL_DOWN ids in both layout
-                                            // sets, for example 2131493239 on a tablet AC remote
-                                            // and 2131493235 on a phone AC remote.
+                                            // sets, for example remote_ac_slot7 on a tablet AC remote
+                                            // and remote_ac_slot3 on a phone AC remote.
                                             case "FAN_DOWN":
                                                 if (act_dashboard.isTablet)
                                                 {
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493263;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493271;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493239;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493247;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot7;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493255;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot7;
                                                             break;
                                                     }//switch
                                                 }//if
@@ -1539,19 +1539,19 @@ namespace ixraLix
                                                     switch (this.Tag)
                                                     {
                                                         case "REMOTE_CONTROL_TV_A":
-                                                            buttonContainerID = 2131493259;
+                                                            buttonContainerID = Resource.Id.remote_tva_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_TV_B":
-                                                            buttonContainerID = 2131493267;
+                                                            buttonContainerID = Resource.Id.remote_tvb_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_AC":
-                                                            buttonContainerID = 2131493235;
+                                                            buttonContainerID = Resource.Id.remote_ac_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_MP":
-                                                            buttonContainerID = 2131493243;
+                                                            buttonContainerID = Resource.Id.remote_mp_slot3;
                                                             break;
                                                         case "REMOTE_CONTROL_SAT":
-                                                            buttonContainerID = 2131493251;
+                                                            buttonContainerID = Resource.Id.remote_sat_slot3;
                                                             break;
                                                     }//switch
                                                 }//else
