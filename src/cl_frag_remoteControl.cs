@@ -539,12 +539,12 @@ namespace ixraLix
                                                     // Only the tag and container passed to Replace
                                                     // decide what this fragment is placed as; the local
                                                     // variable's name plays no part.
-                                                    cl_frag_remoteControlButtonWidget power_on_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_on_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
+                                                    power_off_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_on_button, "POWER_OFF_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, power_off_button, "POWER_OFF_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -617,12 +617,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget volume_up_button = new cl_frag_remoteControlButtonWidget();
+                                                    volume_up_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "VOLUME_UP_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, volume_up_button, "VOLUME_UP_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -692,12 +692,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget volume_down_button = new cl_frag_remoteControlButtonWidget();
+                                                    volume_down_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "VOLUME_DOWN_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, volume_down_button, "VOLUME_DOWN_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -768,12 +768,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget channel_up_button = new cl_frag_remoteControlButtonWidget();
+                                                    channel_up_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "CHANNEL_UP_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, channel_up_button, "CHANNEL_UP_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -843,12 +843,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget channel_down_button = new cl_frag_remoteControlButtonWidget();
+                                                    channel_down_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "CHANNEL_DOWN_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, channel_down_button, "CHANNEL_DOWN_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -918,12 +918,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget temp_up_button = new cl_frag_remoteControlButtonWidget();
+                                                    temp_up_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "TEMP_UP_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, temp_up_button, "TEMP_UP_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -992,12 +992,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget temp_down_button = new cl_frag_remoteControlButtonWidget();
+                                                    temp_down_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "TEMP_DOWN_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, temp_down_button, "TEMP_DOWN_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -1063,12 +1063,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget fan_up_button = new cl_frag_remoteControlButtonWidget();
+                                                    fan_up_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "FAN_UP_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, fan_up_button, "FAN_UP_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -1139,12 +1139,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget cool_18_low_button = new cl_frag_remoteControlButtonWidget();
+                                                    cool_18_low_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "COOL_18_LOW_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, cool_18_low_button, "COOL_18_LOW_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -1210,12 +1210,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget cool_18_high_button = new cl_frag_remoteControlButtonWidget();
+                                                    cool_18_high_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "COOL_18_HIGH_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, cool_18_high_button, "COOL_18_HIGH_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -1281,12 +1281,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget cool_21_low_button = new cl_frag_remoteControlButtonWidget();
+                                                    cool_21_low_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "COOL_21_LOW_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, cool_21_low_button, "COOL_21_LOW_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -1352,12 +1352,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget cool_21_high_button = new cl_frag_remoteControlButtonWidget();
+                                                    cool_21_high_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "COOL_21_HIGH_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, cool_21_high_button, "COOL_21_HIGH_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -1426,12 +1426,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget hot_25_low_button = new cl_frag_remoteControlButtonWidget();
+                                                    hot_25_low_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "HOT_25_LOW_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, hot_25_low_button, "HOT_25_LOW_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -1497,12 +1497,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget hot_25_high_button = new cl_frag_remoteControlButtonWidget();
+                                                    hot_25_high_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "HOT_25_HIGH_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, hot_25_high_button, "HOT_25_HIGH_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 break;
@@ -1569,12 +1569,12 @@ namespace ixraLix
                                                     bundle.PutString("SENDER_TYPE", "REMOTE");
                                                     bundle.PutString("SENDER", senderFlag);
 
-                                                    cl_frag_remoteControlButtonWidget power_off_button = new cl_frag_remoteControlButtonWidget();
-                                                    power_off_button.Arguments = bundle;
+                                                    cl_frag_remoteControlButtonWidget fan_down_button = new cl_frag_remoteControlButtonWidget();
+                                                    fan_down_button.Arguments = bundle;
 
                                                     this.FragmentManager
                                                         .BeginTransaction()
-                                                        .Replace(buttonContainerID, power_off_button, "FAN_DOWN_BUTTON" + buttonType)
+                                                        .Replace(buttonContainerID, fan_down_button, "FAN_DOWN_BUTTON" + buttonType)
                                                         .Commit();
                                                 }//if
                                                 // Last case; a command name that, after
