@@ -273,9 +273,9 @@ namespace ixraLix
                                     initBundle.PutString("SENDER_TYPE", "SWITCHES");
                                     initBundle.PutString("SENDER", widgetSender);
 
-                                    cl_frag_switchWidget tempFragment1 = new cl_frag_switchWidget();
-                                    tempFragment1.Arguments = initBundle;
-                                    FragmentManager.BeginTransaction().Replace(widgetToLoad, tempFragment1, widgetType + loopv.ToString()).Commit();
+                                    cl_frag_switchWidget switchWidget = new cl_frag_switchWidget();
+                                    switchWidget.Arguments = initBundle;
+                                    FragmentManager.BeginTransaction().Replace(widgetToLoad, switchWidget, widgetType + loopv.ToString()).Commit();
 
                                 }
                             }
