@@ -900,7 +900,7 @@ namespace ixraLix
         /// set even when the type is null or unrecognised; in that case no panel changes, and the
         /// new title appears only on the next ShowFragment call.
         /// </summary>
-        public void showRemote(string _remoteType, string _devcie_guid)
+        public void showRemote(string _remoteType, string _device_guid)
         {
             if (isTablet)
                 _dashCurrentTitle = "Remote Control";
@@ -915,7 +915,7 @@ namespace ixraLix
             switch (_remoteType.ToUpper())
             {
                 case "TELEVISION":
-                    if (_devcie_guid == "1")
+                    if (_device_guid == "1")
                         ShowFragment(_dashRemoteControl_tv_FragmentA);
                     else
                         ShowFragment(_dashRemoteControl_tv_FragmentB);
