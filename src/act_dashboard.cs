@@ -1848,7 +1848,7 @@ namespace ixraLix
                                     builder.SetMessage("You are about to refresh your app data remotely using the moble network.\nPlease note that it may take a few minutes for this to occur.\nAre you sure you want to do this?");
                                     builder.SetPositiveButton("Ok", (sendera, args) =>
                                     {
-                                        System.Threading.Tasks.Task setupFirebase = System.Threading.Tasks.Task.Run(() =>
+                                        System.Threading.Tasks.Task remoteRefresh = System.Threading.Tasks.Task.Run(() =>
                                         {
                                             cl_commands_tcp _tcpCommandLibrary = new cl_commands_tcp();
                                             string clientType;
