@@ -1687,29 +1687,29 @@ namespace ixraLix
             //9 - is System Setups
             switch (e.Id)
             {
-                case (long)0:
+                case 0:
                     _dashCurrentTitle = "Dashboard";
                     ShowFragment(_dashHomeFragment);
                     break;
-                case (long)1:
+                case 1:
                     if (isTablet)
                         _dashCurrentTitle = "Switching A";
                     else
                         _dashCurrentTitle = "Switches A";
                     ShowFragment(_dashSwitchesAFragment);
                     break;
-                case (long)2:
+                case 2:
                     if (isTablet)
                         _dashCurrentTitle = "Switching B";
                     else
                         _dashCurrentTitle = "Switches B";
                     ShowFragment(_dashSwitchesBFragment);
                     break;
-                case (long)3:
+                case 3:
                     _dashCurrentTitle = "Tanks";
                     ShowFragment(_dashTanksFragment);
                     break;
-                case (long)4:
+                case 4:
                     if (isTablet)
                         _dashCurrentTitle = "Device Control";
                     else
@@ -1717,7 +1717,7 @@ namespace ixraLix
 
                     ShowFragment(_dashDeviceControlFragment);
                     break;
-                case (long)5:
+                case 5:
                     if (isTablet)
                         _dashCurrentTitle = "Battery & Power";
                     else
@@ -1725,14 +1725,14 @@ namespace ixraLix
 
                     ShowFragment(_dashBatteryPowerFragment);
                     break;
-                case (long)6:
+                case 6:
                     if (isTablet)
                         _dashCurrentTitle = "Alarms & Notifications";
                     else
                         _dashCurrentTitle = "Alarms";
                     ShowFragment(_dashAlarmsNotifyFragment);
                     break;
-                case (long)7:
+                case 7:
                     if (isTablet)
                         _dashCurrentTitle = "GPS Location & Messages";
                     else
@@ -1740,14 +1740,14 @@ namespace ixraLix
                     //Show the Fragment
                     ShowFragment(_dashLocationGPSFragment);
                     break;
-                case (long)8:
+                case 8:
                     if (isTablet)
                         _dashCurrentTitle = "System Utilities";
                     else
                         _dashCurrentTitle = "Utilities";
                     ShowFragment(_dashSystemUtilsFragment);
                     break;
-                case (long)9:
+                case 9:
                     if (isTablet)
                         _dashCurrentTitle = "System Setup";
                     else
