@@ -185,7 +185,7 @@ namespace ixraLix
         private Task _start_udpTask;
         private Task _start_relayMonitorTask;
         private Task _start_networkMonitorTask;
-        private Task _start_nodeConfigMonitorTask;
+        private Task _start_nodeConfigLoaderTask;
         private Task _start_templateInitTask;
         private Task _start_statusMonitorTask;
         private Task _start_weatherUpdaterTask;
@@ -759,9 +759,9 @@ namespace ixraLix
             // one still in progress. A loader that already finished successfully is not run again
             // for this activity instance.
             bool nodeConfigLoadStatus = false;
-            if (_start_nodeConfigMonitorTask != null)
+            if (_start_nodeConfigLoaderTask != null)
             {
-                if (_start_nodeConfigMonitorTask.Status != TaskStatus.RanToCompletion)
+                if (_start_nodeConfigLoaderTask.Status != TaskStatus.RanToCompletion)
                 {
                     nodeConfigLoadStatus = true;
                 }
@@ -772,7 +772,7 @@ namespace ixraLix
             }
             if (nodeConfigLoadStatus)
             {
-                _start_nodeConfigMonitorTask = Task.Run(() => { th_loaderNodeConfig(); });
+                _start_nodeConfigLoaderTask = Task.Run(() => { th_loaderNodeConfig(); });
             }
 
             bool loaderNodeDataStatus = false;
