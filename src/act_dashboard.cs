@@ -627,9 +627,6 @@ namespace ixraLix
             }
             if (weatherUpdaterStatus)
             {
-                // This cl_openWeather instance is not passed to the updater. th_weatherUpdater
-                // creates its own for each fetch.
-                cl_openWeather _openWeatherOBJ = new cl_openWeather();
                 _start_weatherUpdaterTask = Task.Run(() => { th_weatherUpdater(); });
             }
 
