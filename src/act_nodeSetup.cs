@@ -95,7 +95,7 @@ namespace ixraLix
             RunOnUiThread(() =>
             {
 
-                var DialogThing = ProgressDialog.Show(this, "Scanning for Nodes - Please wait...", "Scanning...", true);
+                var scanDialog = ProgressDialog.Show(this, "Scanning for Nodes - Please wait...", "Scanning...", true);
                 new System.Threading.Thread(new ThreadStart(delegate
                 {
                     for (int index = 0; index < 30; index++)
@@ -123,12 +123,12 @@ namespace ixraLix
 
                         RunOnUiThread(() =>
                         {
-                            DialogThing.SetMessage(_message);
+                            scanDialog.SetMessage(_message);
                         });
 
                         RunOnUiThread(() =>
                         {
-                            DialogThing.SetTitle(_title);
+                            scanDialog.SetTitle(_title);
                         });
 
                         System.Threading.Thread.Sleep(1000);
@@ -137,7 +137,7 @@ namespace ixraLix
 
                     RunOnUiThread(() =>
                     {
-                        DialogThing.Dismiss();
+                        scanDialog.Dismiss();
                     });
                     RunOnUiThread(() =>
                     {
