@@ -8,7 +8,6 @@ using Android.Support.V7.App;
 using Android.Util;
 using Android.Views;
 using Android.Widget;
-using Activity = Android.App.Activity;
 
 namespace ixraLix {
 	public class cl_frag_batteryWidget : Android.Support.V4.App.Fragment {
@@ -153,27 +152,27 @@ namespace ixraLix {
 									_footerBatteryCalc = _bat_soc_dbl.ToString("0")+"%";
 
 									if (_bat_soc_dbl >= 87.5) {
-										((Activity)this.Activity).RunOnUiThread(() => {
+										this.Activity.RunOnUiThread(() => {
 											_image.SetImageResource(Resource.Drawable.Image_DashboardBatteryB4);
 										});
 									}
 									if (_bat_soc_dbl >= 62.5 && _bat_soc_dbl < 87.5 ) {
-										((Activity)this.Activity).RunOnUiThread(() => {
+										this.Activity.RunOnUiThread(() => {
 											_image.SetImageResource(Resource.Drawable.Image_DashboardBatteryB3);
 										});
 									}
 									if (_bat_soc_dbl >= 37.5 && _bat_soc_dbl < 62.5) {
-										((Activity)this.Activity).RunOnUiThread(() => {
+										this.Activity.RunOnUiThread(() => {
 											_image.SetImageResource(Resource.Drawable.Image_DashboardBatteryB2);
 										});
 									}
 									if (_bat_soc_dbl >= 12.5 && _bat_soc_dbl <  37.5) {
-										((Activity)this.Activity).RunOnUiThread(() => {
+										this.Activity.RunOnUiThread(() => {
 											_image.SetImageResource(Resource.Drawable.Image_DashboardBatteryB1);
 										});
 									}
 									if (_bat_soc_dbl <  12.5) {
-										((Activity)this.Activity).RunOnUiThread(() => {
+										this.Activity.RunOnUiThread(() => {
 											_image.SetImageResource(Resource.Drawable.Image_DashboardBattery);
 										});
 									}
@@ -256,7 +255,7 @@ namespace ixraLix {
 							_footerTextDisplay = "UPDATING...";
 						}
 
-						((Activity)this.Activity).RunOnUiThread(() => {
+						this.Activity.RunOnUiThread(() => {
 							if (act_dashboard.isTablet==false) {
 								_value_text.SetTextSize(Android.Util.ComplexUnitType.Sp, 50);
 								_footer_text.SetTextSize(Android.Util.ComplexUnitType.Sp, 20);
