@@ -116,8 +116,8 @@ namespace ixraLix {
 
 				//  check if the fragment is hidden
 				if (_sender_frag != null && _sender_frag.Length > 0) {
-					FragmentManager childFragMan = this.FragmentManager;
-					Android.Support.V4.App.Fragment sender_frag = childFragMan.FindFragmentByTag(_sender_frag);
+					FragmentManager fragMan = this.FragmentManager;
+					Android.Support.V4.App.Fragment sender_frag = fragMan.FindFragmentByTag(_sender_frag);
 
 					if (sender_frag.IsHidden == false) {
 						ImageView _image = View.FindViewById<ImageView>(Resource.Id.imageView);
