@@ -134,8 +134,6 @@ namespace ixraLix {
 						string _display_batteryVolts = string.Empty;
 						if (bat_voltage != null) {
 							_display_batteryVolts = bat_voltage;
-							double _display_batteryVolts_dbl = 0;
-							double.TryParse(bat_voltage, out _display_batteryVolts_dbl);
 						}
 
 						//  battery capacity
