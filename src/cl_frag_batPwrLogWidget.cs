@@ -108,7 +108,6 @@ namespace ixraLix
                         ArrayAdapter _listAdapter = new ArrayAdapter<string>(this.Activity, Android.Resource.Layout.SimpleListItem1, _logItems);
 
                         this.Activity.RunOnUiThread(() => {
-                            bool blank = act_dashboard.isTablet;
 
                             _lv_logItems.Adapter = _listAdapter;
 
