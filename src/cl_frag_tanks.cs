@@ -150,9 +150,9 @@ namespace ixraLix
 
                                 if (thisFrag == null)
                                 {
-                                    cl_frag_tankWidget_BAR filterFragment = new cl_frag_tankWidget_BAR();
-                                    filterFragment.Arguments = initBundle;
-                                    FragmentManager.BeginTransaction().Replace(Resource.Id.dashWidgetTank00, filterFragment, "tank_0").Commit();
+                                    cl_frag_tankWidget_BAR tankFragment = new cl_frag_tankWidget_BAR();
+                                    tankFragment.Arguments = initBundle;
+                                    FragmentManager.BeginTransaction().Replace(Resource.Id.dashWidgetTank00, tankFragment, "tank_0").Commit();
                                 }
 
                             }
@@ -176,9 +176,9 @@ namespace ixraLix
                                 Android.Support.V4.App.Fragment thisFrag = FragmentManager.FindFragmentByTag("tank_1");
                                 if (thisFrag == null)
                                 {
-                                    cl_frag_tankWidget_BAR filterFragment = new cl_frag_tankWidget_BAR();
-                                    filterFragment.Arguments = initBundle;
-                                    FragmentManager.BeginTransaction().Replace(Resource.Id.dashWidgetTank01, filterFragment, "tank_1").Commit();
+                                    cl_frag_tankWidget_BAR tankFragment = new cl_frag_tankWidget_BAR();
+                                    tankFragment.Arguments = initBundle;
+                                    FragmentManager.BeginTransaction().Replace(Resource.Id.dashWidgetTank01, tankFragment, "tank_1").Commit();
                                 }
                             }
                             if (SearchResult._adc0Config.channel_2_maps != null)
@@ -199,9 +199,9 @@ namespace ixraLix
                                 Android.Support.V4.App.Fragment thisFrag = FragmentManager.FindFragmentByTag("tank_2");
                                 if (thisFrag == null)
                                 {
-                                    cl_frag_tankWidget_BAR filterFragment = new cl_frag_tankWidget_BAR();
-                                    filterFragment.Arguments = initBundle;
-                                    FragmentManager.BeginTransaction().Replace(Resource.Id.dashWidgetTank02, filterFragment, "tank_2").Commit();
+                                    cl_frag_tankWidget_BAR tankFragment = new cl_frag_tankWidget_BAR();
+                                    tankFragment.Arguments = initBundle;
+                                    FragmentManager.BeginTransaction().Replace(Resource.Id.dashWidgetTank02, tankFragment, "tank_2").Commit();
                                 }
                             }
                             if (SearchResult._adc0Config.channel_3_maps != null)
@@ -223,9 +223,9 @@ namespace ixraLix
                                 Android.Support.V4.App.Fragment thisFrag = FragmentManager.FindFragmentByTag("tank_3");
                                 if (thisFrag == null)
                                 {
-                                    cl_frag_tankWidget_BAR filterFragment = new cl_frag_tankWidget_BAR();
-                                    filterFragment.Arguments = initBundle;
-                                    FragmentManager.BeginTransaction().Replace(Resource.Id.dashWidgetTank03, filterFragment, "tank_3").Commit();
+                                    cl_frag_tankWidget_BAR tankFragment = new cl_frag_tankWidget_BAR();
+                                    tankFragment.Arguments = initBundle;
+                                    FragmentManager.BeginTransaction().Replace(Resource.Id.dashWidgetTank03, tankFragment, "tank_3").Commit();
                                 }
                             }
                             _dashboardBuilt = true;
