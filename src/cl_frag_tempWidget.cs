@@ -126,9 +126,9 @@ namespace ixraLix
                     if (_sender_frag.Length > 0)
                     {
                         Android.Support.V4.App.FragmentManager fragManager = this.FragmentManager;
-                        Android.Support.V4.App.Fragment thisFragment = fragManager.FindFragmentByTag(_sender_frag);
+                        Android.Support.V4.App.Fragment senderFragment = fragManager.FindFragmentByTag(_sender_frag);
 
-                        if (thisFragment.IsHidden != true)
+                        if (senderFragment.IsHidden != true)
                         {
                             // capture views
                             ImageView _image = this.View.FindViewById<ImageView>(Resource.Id.imageview);
