@@ -83,7 +83,7 @@ namespace ixraLix
             // set the layout to use for this fragment
             var view = inflater.Inflate(Resource.Layout.cl_layout_status_widget, container, false);
 
-            TextView text_label_note = view.FindViewById<TextView>(Resource.Id.text_statusWidget_title);
+            TextView text_label_title = view.FindViewById<TextView>(Resource.Id.text_statusWidget_title);
 
 
             if (Arguments != null)
@@ -106,7 +106,7 @@ namespace ixraLix
             {
                 if (_item_title.Length > 0)
                 {
-                    text_label_note.Text = _item_title;
+                    text_label_title.Text = _item_title;
                 }
             }
 
