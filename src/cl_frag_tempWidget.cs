@@ -93,8 +93,8 @@ namespace ixraLix
         {
             View view = inflater.Inflate(Resource.Layout.frag_tempWidget, container, false);
 
-            TextView _text = view.FindViewById<TextView>(Resource.Id.textView1);
-            _text.Text = "";
+            TextView _title_text = view.FindViewById<TextView>(Resource.Id.textView1);
+            _title_text.Text = "";
 
             if (Arguments != null)
             {
@@ -109,7 +109,7 @@ namespace ixraLix
 
 
             
-            _text.Text = _item_title;
+            _title_text.Text = _item_title;
 
 
 
