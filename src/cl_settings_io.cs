@@ -41,59 +41,59 @@ namespace ixraLix {
                                 List<cl_dataStructures._nodeConfig_RelayGroupsConfigClass> _nodeRelayGroups = new List<cl_dataStructures._nodeConfig_RelayGroupsConfigClass>();
 
 
-                            XmlDocument cl_xmlFunctions = new XmlDocument();
-                            cl_xmlFunctions.XmlResolver = null;
-                            cl_xmlFunctions.Load(configFilename);
+                            XmlDocument _xmlDoc = new XmlDocument();
+                            _xmlDoc.XmlResolver = null;
+                            _xmlDoc.Load(configFilename);
 
 
                             // SABRE_RESPONSE - SABRE_NODE
-                            XmlNode _NODE_GUID = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/NODE_GUID");
+                            XmlNode _NODE_GUID = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/NODE_GUID");
                             if (_NODE_GUID != null) { _nodeConfig.node_guid = _NODE_GUID.InnerXml; } else { _nodeConfig.node_guid = string.Empty; }
 
-                            XmlNode _NODE_NAME = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/NODE_NAME");
+                            XmlNode _NODE_NAME = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/NODE_NAME");
                             if (_NODE_NAME != null) { _nodeConfig.node_name = _NODE_NAME.InnerXml; } else { _nodeConfig.node_name = string.Empty; }
 
-                            XmlNode _NODE_STATUS = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/STATUS");
+                            XmlNode _NODE_STATUS = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/STATUS");
                             if (_NODE_STATUS != null) { _nodeConfig.node_status = _NODE_STATUS.InnerXml; } else { _nodeConfig.node_status = string.Empty; }
 
-                            XmlNode _NODE_NETWORK_ADDRESS = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/NETWORK_ADDRESS");
+                            XmlNode _NODE_NETWORK_ADDRESS = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/NETWORK_ADDRESS");
                             if (_NODE_NETWORK_ADDRESS != null) { _nodeConfig.node_networkAddress = _NODE_NETWORK_ADDRESS.InnerXml; } else { _nodeConfig.node_networkAddress = string.Empty; }
 
 
                             // SABRE_RESPONSE - BATTERY_DATA
-                                XmlNode _BATTERY_DATA_TYPE = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/BATTERY_DATA/BATTERY_TYPE");
+                                XmlNode _BATTERY_DATA_TYPE = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/BATTERY_DATA/BATTERY_TYPE");
                                 if (_BATTERY_DATA_TYPE != null) { _batteryConfig.battery_type = _BATTERY_DATA_TYPE.InnerXml; } else { _batteryConfig.battery_type = string.Empty; }
 
-                                XmlNode _BATTERY_DATA_AH = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/BATTERY_DATA/BATTERY_AH");
+                                XmlNode _BATTERY_DATA_AH = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/BATTERY_DATA/BATTERY_AH");
                                 if (_BATTERY_DATA_AH != null) { _batteryConfig.battery_ah = _BATTERY_DATA_AH.InnerXml; } else { _batteryConfig.battery_ah = string.Empty; }
                             
                             _nodeConfig._batteryConfig = _batteryConfig; // Add it to the _nodeConfig List
 
 
                             // SABRE_RESPONSE - POWER_DATA
-                                XmlNode _POWER_DATA_CANBUS_ENABLED = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/POWER_DATA/CANBUS_ENABLED");
+                                XmlNode _POWER_DATA_CANBUS_ENABLED = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/POWER_DATA/CANBUS_ENABLED");
                                 if (_POWER_DATA_CANBUS_ENABLED != null) { _powerConfig.canbus_enabled = _POWER_DATA_CANBUS_ENABLED.InnerXml; } else { _powerConfig.canbus_enabled = string.Empty; }
 
-                                XmlNode _POWER_DATA_SABRE_ENABLED = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/POWER_DATA/SABRE_ENABLED");
+                                XmlNode _POWER_DATA_SABRE_ENABLED = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/POWER_DATA/SABRE_ENABLED");
                                 if (_POWER_DATA_SABRE_ENABLED != null) { _powerConfig.sabre_enabled = _POWER_DATA_SABRE_ENABLED.InnerXml; } else { _powerConfig.sabre_enabled = string.Empty; }
 
-                                XmlNode _POWER_DATA_SABRE_CHANNEL0 = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/POWER_DATA/SABRE_CHANNEL0");
+                                XmlNode _POWER_DATA_SABRE_CHANNEL0 = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/POWER_DATA/SABRE_CHANNEL0");
                                 if (_POWER_DATA_SABRE_CHANNEL0 != null) { _powerConfig.sabre_ch0_name = _POWER_DATA_SABRE_CHANNEL0.InnerXml; } else { _powerConfig.sabre_ch0_name = string.Empty; }
 
-                                XmlNode _POWER_DATA_SABRE_CHANNEL1 = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/POWER_DATA/SABRE_CHANNEL1");
+                                XmlNode _POWER_DATA_SABRE_CHANNEL1 = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/POWER_DATA/SABRE_CHANNEL1");
                                 if (_POWER_DATA_SABRE_CHANNEL1 != null) { _powerConfig.sabre_ch1_name = _POWER_DATA_SABRE_CHANNEL1.InnerXml; } else { _powerConfig.sabre_ch1_name = string.Empty; }
 
                             _nodeConfig._powerConfig = _powerConfig; // Add it to the _nodeConfig List
 
 
                             // SABRE_RESPONSE - REMOTE_SWITCH_DATA
-                            XmlNode _REMOTE_SWITCH_DATA_OPTION = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/REMOTE_SWITCH_DATA/OPTION");
+                            XmlNode _REMOTE_SWITCH_DATA_OPTION = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/REMOTE_SWITCH_DATA/OPTION");
                             if (_REMOTE_SWITCH_DATA_OPTION != null) { _remoteSwitchingConfig.option = _REMOTE_SWITCH_DATA_OPTION.InnerXml; } else { _remoteSwitchingConfig.option = string.Empty; }
 
                                 List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass> _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_0";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -104,8 +104,8 @@ namespace ixraLix {
 
                                 _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_1";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -116,8 +116,8 @@ namespace ixraLix {
 
                                 _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_2";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -128,8 +128,8 @@ namespace ixraLix {
 
                                 _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_3";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -140,8 +140,8 @@ namespace ixraLix {
 
                                 _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_4";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -152,8 +152,8 @@ namespace ixraLix {
 
                                 _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_5";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -166,13 +166,13 @@ namespace ixraLix {
 
 
                             // SABRE_RESPONSE - RELAY_DATA
-                            XmlNode _RELAY_DATA_OPTION = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/OPTION");
+                            XmlNode _RELAY_DATA_OPTION = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/OPTION");
                             if (_RELAY_DATA_OPTION != null) { _relayConfig.option = _RELAY_DATA_OPTION.InnerXml; } else { _relayConfig.option = string.Empty; }
 
                                 List<cl_dataStructures._nodeConfig_RelayConfigMappingClass> _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_0";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -183,8 +183,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_1";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -195,8 +195,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_2";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -207,8 +207,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_3";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -219,8 +219,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_4";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -231,8 +231,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_5";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -243,8 +243,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_6";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -255,8 +255,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_7";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -267,8 +267,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_8";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -279,8 +279,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_9";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -291,8 +291,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_10";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -303,8 +303,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_11";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -315,8 +315,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_12";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -327,8 +327,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_13";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -339,8 +339,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_14";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -351,8 +351,8 @@ namespace ixraLix {
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_15";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -362,8 +362,8 @@ namespace ixraLix {
                                 _relayConfig._channel_15_maps = _relay_MAP;
 
                                     doSomeTests = "SABRE_RESPONSE/RELAY_DATA/GROUPING/GROUP";
-                                    if (cl_xmlFunctions.SelectNodes(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectNodes(doSomeTests)) {
+                                    if (_xmlDoc.SelectNodes(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectNodes(doSomeTests)) {
                                             cl_dataStructures._nodeConfig_RelayGroupsConfigClass itemClass = new cl_dataStructures._nodeConfig_RelayGroupsConfigClass();
                                             foreach (XmlElement childNode in item) {
                                                 switch (childNode.Name) {
@@ -403,13 +403,13 @@ namespace ixraLix {
 
 
                             // SABRE_RESPONSE - ADC_0_DATA
-                            XmlNode _ADC_0_DATA_OPTION = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/OPTION");
+                            XmlNode _ADC_0_DATA_OPTION = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/OPTION");
                             if (_ADC_0_DATA_OPTION != null) { _adc0Config.option = _ADC_0_DATA_OPTION.InnerXml; } else { _adc0Config.option = string.Empty; }
 
                                 List<cl_dataStructures._nodeConfig_Adc0ConfigMappingClass> _adc0_MAP = new List<cl_dataStructures._nodeConfig_Adc0ConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_0";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _adc0_MAP.Add(new cl_dataStructures._nodeConfig_Adc0ConfigMappingClass() {
                                             map_option = item.Name,
                                             map_value = item.InnerXml
@@ -420,8 +420,8 @@ namespace ixraLix {
 
                                  _adc0_MAP = new List<cl_dataStructures._nodeConfig_Adc0ConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_1";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _adc0_MAP.Add(new cl_dataStructures._nodeConfig_Adc0ConfigMappingClass() {
                                             map_option = item.Name,
                                             map_value = item.InnerXml
@@ -432,8 +432,8 @@ namespace ixraLix {
 
                                 _adc0_MAP = new List<cl_dataStructures._nodeConfig_Adc0ConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_2";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _adc0_MAP.Add(new cl_dataStructures._nodeConfig_Adc0ConfigMappingClass() {
                                             map_option = item.Name,
                                             map_value = item.InnerXml
@@ -444,8 +444,8 @@ namespace ixraLix {
 
                                 _adc0_MAP = new List<cl_dataStructures._nodeConfig_Adc0ConfigMappingClass>();
                                     doSomeTests = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_3";
-                                    if (cl_xmlFunctions.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in cl_xmlFunctions.SelectSingleNode(doSomeTests)) {
+                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
                                             _adc0_MAP.Add(new cl_dataStructures._nodeConfig_Adc0ConfigMappingClass() {
                                             map_option = item.Name,
                                             map_value = item.InnerXml
@@ -461,13 +461,13 @@ namespace ixraLix {
 
 
                             // SABRE_RESPONSE - CAMERA_DATA
-                            XmlNode _CAMERA_DATA_OPTION = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/CAMERA_DATA/OPTION");
+                            XmlNode _CAMERA_DATA_OPTION = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/CAMERA_DATA/OPTION");
                             if (_CAMERA_DATA_OPTION != null) { _cameraConfig.option = _CAMERA_DATA_OPTION.InnerXml; } else { _cameraConfig.option = string.Empty; }
 
-                            XmlNode _CAMERA_DATA_INTERFACE = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/CAMERA_DATA/INTERFACE");
+                            XmlNode _CAMERA_DATA_INTERFACE = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/CAMERA_DATA/INTERFACE");
                             if (_CAMERA_DATA_INTERFACE != null) { _cameraConfig.hw_interface = _CAMERA_DATA_INTERFACE.InnerXml; } else { _cameraConfig.hw_interface = string.Empty; }
 
-                            XmlNode _CAMERA_DATA_IP_ADDRESS = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/CAMERA_DATA/IP_ADDRESS");
+                            XmlNode _CAMERA_DATA_IP_ADDRESS = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/CAMERA_DATA/IP_ADDRESS");
                             if (_CAMERA_DATA_IP_ADDRESS != null) { _cameraConfig.ipAddress = _CAMERA_DATA_IP_ADDRESS.InnerXml; } else { _cameraConfig.ipAddress = string.Empty; }
 
                             _nodeConfig._cameraConfig = _cameraConfig; // Add it to the _nodeConfig List
@@ -477,28 +477,28 @@ namespace ixraLix {
 
 
                             // SABRE_RESPONSE - GPS_DATA
-                            XmlNode _GPS_DATA_OPTION = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/OPTION");
+                            XmlNode _GPS_DATA_OPTION = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/OPTION");
                             if (_GPS_DATA_OPTION != null) { _gpsConfig.option = _GPS_DATA_OPTION.InnerXml; } else { _gpsConfig.option = string.Empty; }
 
-                            XmlNode _GPS_DATA_TYPE = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/TYPE");
+                            XmlNode _GPS_DATA_TYPE = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/TYPE");
                             if (_GPS_DATA_TYPE != null) { _gpsConfig.type = _GPS_DATA_TYPE.InnerXml; } else { _gpsConfig.type = string.Empty; }
 
-                            XmlNode _GPS_DATA_PORT = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/PORT");
+                            XmlNode _GPS_DATA_PORT = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/PORT");
                             if (_GPS_DATA_PORT != null) { _gpsConfig.port = _GPS_DATA_PORT.InnerXml; } else { _gpsConfig.port = string.Empty; }
 
-                            XmlNode _GPS_DATA_BAUD = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/BAUD");
+                            XmlNode _GPS_DATA_BAUD = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/BAUD");
                             if (_GPS_DATA_BAUD != null) { _gpsConfig.baud = _GPS_DATA_BAUD.InnerXml; } else { _gpsConfig.baud = string.Empty; }
 
-                            XmlNode _GPS_DATA_NMEA_MODE = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/NMEA_MODE");
+                            XmlNode _GPS_DATA_NMEA_MODE = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/NMEA_MODE");
                             if (_GPS_DATA_NMEA_MODE != null) { _gpsConfig.nmea_mode = _GPS_DATA_NMEA_MODE.InnerXml; } else { _gpsConfig.nmea_mode = string.Empty; }
 
-                            XmlNode _GPS_DATA_LOG_PERIOD = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/LOG_PERIOD");
+                            XmlNode _GPS_DATA_LOG_PERIOD = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/LOG_PERIOD");
                             if (_GPS_DATA_LOG_PERIOD != null) { _gpsConfig.log_period = _GPS_DATA_LOG_PERIOD.InnerXml; } else { _gpsConfig.log_period = string.Empty; }
 
-                            XmlNode _GPS_DATA_LOG_TO_FILE = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/LOG_TO_FILE");
+                            XmlNode _GPS_DATA_LOG_TO_FILE = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/LOG_TO_FILE");
                             if (_GPS_DATA_LOG_TO_FILE != null) { _gpsConfig.log_to_file = _GPS_DATA_LOG_TO_FILE.InnerXml; } else { _gpsConfig.log_to_file = string.Empty; }
 
-                            XmlNode _GPS_DATA_LOG_TO_WEB = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/LOG_TO_WEB");
+                            XmlNode _GPS_DATA_LOG_TO_WEB = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/GPS_DATA/LOG_TO_WEB");
                             if (_GPS_DATA_LOG_TO_WEB != null) { _gpsConfig.log_to_web = _GPS_DATA_LOG_TO_WEB.InnerXml; } else { _gpsConfig.log_to_web = string.Empty; }
 
                             _nodeConfig._gpsConfig = _gpsConfig; // Add it to the _nodeConfig List
@@ -508,52 +508,52 @@ namespace ixraLix {
 
 
                             // SABRE_RESPONSE - SENSOR_NODE_DATA
-                            XmlNode _SENSOR_NODE_DATA_OPTION = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/OPTION");
+                            XmlNode _SENSOR_NODE_DATA_OPTION = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/OPTION");
                             if (_SENSOR_NODE_DATA_OPTION != null) { _sensorNodeConfig.option = _SENSOR_NODE_DATA_OPTION.InnerXml; } else { _sensorNodeConfig.option = string.Empty; }
 
                             cl_dataStructures._nodeConfig_TEMPConfigClass _tempConfig = new cl_dataStructures._nodeConfig_TEMPConfigClass();
-                            XmlNode _SENSOR_NODE_DATA_TEMP_OPTION = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/OPTION");
+                            XmlNode _SENSOR_NODE_DATA_TEMP_OPTION = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/OPTION");
                             if (_SENSOR_NODE_DATA_TEMP_OPTION != null) { _tempConfig.option = _SENSOR_NODE_DATA_TEMP_OPTION.InnerXml; } else { _tempConfig.option = string.Empty; }
 
-                            XmlNode _SENSOR_NODE_DATA_TEMP_NAME = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/NAME");
+                            XmlNode _SENSOR_NODE_DATA_TEMP_NAME = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/NAME");
                             if (_SENSOR_NODE_DATA_TEMP_NAME != null) { _tempConfig.name = _SENSOR_NODE_DATA_TEMP_NAME.InnerXml; } else { _tempConfig.name = string.Empty; }
 
-                            XmlNode _SENSOR_NODE_DATA_TEMP_NAME_INT = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/NAME_INT");
+                            XmlNode _SENSOR_NODE_DATA_TEMP_NAME_INT = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/NAME_INT");
                             if (_SENSOR_NODE_DATA_TEMP_NAME_INT != null) { _tempConfig.name_int = _SENSOR_NODE_DATA_TEMP_NAME_INT.InnerXml; } else { _tempConfig.name_int = string.Empty; }
 
-                            XmlNode _SENSOR_NODE_DATA_TEMP_LOG_PERIOD = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/LOG_PERIOD");
+                            XmlNode _SENSOR_NODE_DATA_TEMP_LOG_PERIOD = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/LOG_PERIOD");
                             if (_SENSOR_NODE_DATA_TEMP_LOG_PERIOD != null) { _tempConfig.log_period = _SENSOR_NODE_DATA_TEMP_LOG_PERIOD.InnerXml; } else { _tempConfig.log_period = string.Empty; }
 
-                            XmlNode _SENSOR_NODE_DATA_TEMP_LOG_TO_FILE = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/LOG_TO_FILE");
+                            XmlNode _SENSOR_NODE_DATA_TEMP_LOG_TO_FILE = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/LOG_TO_FILE");
                             if (_SENSOR_NODE_DATA_TEMP_LOG_TO_FILE != null) { _tempConfig.log_to_file = _SENSOR_NODE_DATA_TEMP_LOG_TO_FILE.InnerXml; } else { _tempConfig.log_to_file = string.Empty; }
 
-                            XmlNode _SENSOR_NODE_DATA_TEMP_LOG_TO_WEB = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/LOG_TO_WEB");
+                            XmlNode _SENSOR_NODE_DATA_TEMP_LOG_TO_WEB = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/TEMP/LOG_TO_WEB");
                             if (_SENSOR_NODE_DATA_TEMP_LOG_TO_WEB != null) { _tempConfig.log_to_web = _SENSOR_NODE_DATA_TEMP_LOG_TO_WEB.InnerXml; } else { _tempConfig.log_to_web = string.Empty; }
 
                             _sensorNodeConfig._tempConfig = _tempConfig;  // Add it to the _sensorNodeConfig List
 
 
                             cl_dataStructures._nodeConfig_IRRXConfigClass _irrxConfig = new cl_dataStructures._nodeConfig_IRRXConfigClass();
-                            XmlNode _SENSOR_NODE_DATA_IRRX_OPTION = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/IRRX/OPTION");
+                            XmlNode _SENSOR_NODE_DATA_IRRX_OPTION = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/IRRX/OPTION");
                             if (_SENSOR_NODE_DATA_IRRX_OPTION != null) { _irrxConfig.option = _SENSOR_NODE_DATA_IRRX_OPTION.InnerXml; } else { _irrxConfig.option = string.Empty; }
 
-                            XmlNode _SENSOR_NODE_DATA_IRRX_NAME = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/IRRX/NAME");
+                            XmlNode _SENSOR_NODE_DATA_IRRX_NAME = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/IRRX/NAME");
                             if (_SENSOR_NODE_DATA_IRRX_NAME != null) { _irrxConfig.name = _SENSOR_NODE_DATA_IRRX_NAME.InnerXml; } else { _irrxConfig.name = string.Empty; }
 
                             _sensorNodeConfig._irrxConfig = _irrxConfig; // Add it to the _sensorNodeConfig List
 
 
                             cl_dataStructures._nodeConfig_IRTXConfigClass _irtxConfig = new cl_dataStructures._nodeConfig_IRTXConfigClass();
-                            XmlNode _SENSOR_NODE_DATA_IRTX_OPTION = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/IRTX/OPTION");
+                            XmlNode _SENSOR_NODE_DATA_IRTX_OPTION = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/IRTX/OPTION");
                             if (_SENSOR_NODE_DATA_IRTX_OPTION != null) { _irtxConfig.option = _SENSOR_NODE_DATA_IRTX_OPTION.InnerXml; } else { _irtxConfig.option = string.Empty; }
 
-                            XmlNode _SENSOR_NODE_DATA_IRTX_NAME = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/IRTX/NAME");
+                            XmlNode _SENSOR_NODE_DATA_IRTX_NAME = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/IRTX/NAME");
                             if (_SENSOR_NODE_DATA_IRTX_NAME != null) { _irtxConfig.name = _SENSOR_NODE_DATA_IRTX_NAME.InnerXml; } else { _irtxConfig.name = string.Empty; }
 
                             doSomeTests = "SABRE_RESPONSE/SENSOR_NODE_DATA/IRTX/DEVICE";
-                            if (cl_xmlFunctions.SelectNodes(doSomeTests) != null) {
+                            if (_xmlDoc.SelectNodes(doSomeTests) != null) {
                                 List<cl_dataStructures._nodeConfig_IRTXDevicesConfigClass> _irtxDevicesConfig = new List<cl_dataStructures._nodeConfig_IRTXDevicesConfigClass>();
-                                    foreach (XmlNode item in cl_xmlFunctions.SelectNodes(doSomeTests)) {
+                                    foreach (XmlNode item in _xmlDoc.SelectNodes(doSomeTests)) {
                                         cl_dataStructures._nodeConfig_IRTXDevicesConfigClass listItem = new cl_dataStructures._nodeConfig_IRTXDevicesConfigClass();
                                         foreach (XmlElement childNodes in item) {
                                             switch (childNodes.Name) {
@@ -587,8 +587,8 @@ namespace ixraLix {
                             // SABRE_RESPONSE - ALARMS
                             List<cl_dataStructures._nodeConfig_AlarmsConfigClass> _alarmsConfig = new List<cl_dataStructures._nodeConfig_AlarmsConfigClass>();
                             doSomeTests = "SABRE_RESPONSE/ALARMS/ALARM";
-                            if (cl_xmlFunctions.SelectNodes(doSomeTests) != null) {
-                                foreach (XmlNode item in cl_xmlFunctions.SelectNodes(doSomeTests)) {
+                            if (_xmlDoc.SelectNodes(doSomeTests) != null) {
+                                foreach (XmlNode item in _xmlDoc.SelectNodes(doSomeTests)) {
                                     cl_dataStructures._nodeConfig_AlarmsConfigClass itemClass = new cl_dataStructures._nodeConfig_AlarmsConfigClass();
                                     List<cl_dataStructures._nodeConfig_AlarmActionConfigClass> _alarmsActionConfig = new List<cl_dataStructures._nodeConfig_AlarmActionConfigClass>();
                                     foreach (XmlElement childNode in item) {
@@ -674,141 +674,141 @@ namespace ixraLix {
 
 
                             // Set up XML
-                            XmlDocument cl_xmlFunctions = new XmlDocument();
-                            cl_xmlFunctions.XmlResolver = null;
-                            cl_xmlFunctions.Load(configFilename);
+                            XmlDocument _xmlDoc = new XmlDocument();
+                            _xmlDoc.XmlResolver = null;
+                            _xmlDoc.Load(configFilename);
 
 
-                            XmlNode xmlNodeGuid = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/NODE_GUID");
+                            XmlNode xmlNodeGuid = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/NODE_GUID");
                             _nodeGuid = xmlNodeGuid.InnerXml;
 
-                            XmlNode xmlNodeName = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/NODE_NAME");
+                            XmlNode xmlNodeName = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SABRE_NODE/NODE_NAME");
                             _nodeName = xmlNodeName.InnerXml;
 
 
 
 
                             // RELAY_OPTION 
-                                XmlNode xmlRelayOption = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/OPTION");
+                                XmlNode xmlRelayOption = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/OPTION");
                                 relayMappingConfig.option = xmlRelayOption.InnerXml;
 
 
                             // RELAY_CHANNEL 0
-                                XmlNode xmlChannel0Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_0/NAME");
+                                XmlNode xmlChannel0Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_0/NAME");
                                 relayMappingConfig.channel0_name = xmlChannel0Name.InnerXml;
 
-                                XmlNode xmlChannel0Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_0/TYPE");
+                                XmlNode xmlChannel0Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_0/TYPE");
                                 relayMappingConfig.channel0_type = xmlChannel0Type.InnerXml;
 
                                 // RELAY_CHANNEL 1
-                                XmlNode xmlChannel1Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_1/NAME");
+                                XmlNode xmlChannel1Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_1/NAME");
                                 relayMappingConfig.channel1_name = xmlChannel1Name.InnerXml;
 
-                                XmlNode xmlChannel1Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_1/TYPE");
+                                XmlNode xmlChannel1Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_1/TYPE");
                                 relayMappingConfig.channel1_type = xmlChannel1Type.InnerXml;
 
                                 //RELAY_CHANNEL 2
-                                XmlNode xmlChannel2Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_2/NAME");
+                                XmlNode xmlChannel2Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_2/NAME");
                                 relayMappingConfig.channel2_name = xmlChannel2Name.InnerXml;
 
-                                XmlNode xmlChannel2Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_2/TYPE");
+                                XmlNode xmlChannel2Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_2/TYPE");
                                 relayMappingConfig.channel2_type = xmlChannel2Type.InnerXml;
 
                                 // RELAY_CHANNEL 3
-                                XmlNode xmlChannel3Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_3/NAME");
+                                XmlNode xmlChannel3Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_3/NAME");
                                 relayMappingConfig.channel3_name = xmlChannel3Name.InnerXml;
 
-                                XmlNode xmlChannel3Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_3/TYPE");
+                                XmlNode xmlChannel3Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_3/TYPE");
                                 relayMappingConfig.channel3_type = xmlChannel3Type.InnerXml;
 
                                 // RELAY_CHANNEL 4
-                                XmlNode xmlChannel4Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_4/NAME");
+                                XmlNode xmlChannel4Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_4/NAME");
                                 relayMappingConfig.channel4_name = xmlChannel4Name.InnerXml;
 
-                                XmlNode xmlChannel4Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_4/TYPE");
+                                XmlNode xmlChannel4Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_4/TYPE");
                                 relayMappingConfig.channel4_type = xmlChannel4Type.InnerXml;
 
                                 // RELAY_CHANNEL 5
-                                XmlNode xmlChannel5Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_5/NAME");
+                                XmlNode xmlChannel5Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_5/NAME");
                                 relayMappingConfig.channel5_name = xmlChannel5Name.InnerXml;
 
-                                XmlNode xmlChannel5Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_5/TYPE");
+                                XmlNode xmlChannel5Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_5/TYPE");
                                 relayMappingConfig.channel5_type = xmlChannel5Type.InnerXml;
 
                                 // RELAY_CHANNEL 6
-                                XmlNode xmlChannel6Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_6/NAME");
+                                XmlNode xmlChannel6Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_6/NAME");
                                 relayMappingConfig.channel6_name = xmlChannel6Name.InnerXml;
 
-                                XmlNode xmlChannel6Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_6/TYPE");
+                                XmlNode xmlChannel6Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_6/TYPE");
                                 relayMappingConfig.channel6_type = xmlChannel6Type.InnerXml;
 
                                 // RELAY_CHANNEL 7
-                                XmlNode xmlChannel7Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_7/NAME");
+                                XmlNode xmlChannel7Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_7/NAME");
                                 relayMappingConfig.channel7_name = xmlChannel7Name.InnerXml;
 
-                                XmlNode xmlChannel7Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_7/TYPE");
+                                XmlNode xmlChannel7Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_7/TYPE");
                                 relayMappingConfig.channel7_type = xmlChannel7Type.InnerXml;
 
 
                             // ADC0_OPTION 
-                                XmlNode xmlAdc0Option = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/OPTION");
+                                XmlNode xmlAdc0Option = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/OPTION");
                                 adc0MappingConfig.option = xmlAdc0Option.InnerXml;
 
 
                             // ADC0_CHANNEL 0
-                                XmlNode xmlAdc0Channel0Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_0/NAME");
+                                XmlNode xmlAdc0Channel0Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_0/NAME");
                                 adc0MappingConfig.channel0_name = xmlAdc0Channel0Name.InnerXml;
 
-                                XmlNode xmlAdc0Channel0Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_0/TYPE");
+                                XmlNode xmlAdc0Channel0Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_0/TYPE");
                                 adc0MappingConfig.channel0_type = xmlAdc0Channel0Type.InnerXml;
 
                                 // ADC0_CHANNEL 1
-                                XmlNode xmlAdc0Channel1Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_1/NAME");
+                                XmlNode xmlAdc0Channel1Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_1/NAME");
                                 adc0MappingConfig.channel1_name = xmlAdc0Channel1Name.InnerXml;
 
-                                XmlNode xmlAdc0Channel1Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_1/TYPE");
+                                XmlNode xmlAdc0Channel1Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_1/TYPE");
                                 adc0MappingConfig.channel1_type = xmlAdc0Channel1Type.InnerXml;
 
                                 //ADC0_CHANNEL 2
-                                XmlNode xmlAdc0Channel2Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_2/NAME");
+                                XmlNode xmlAdc0Channel2Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_2/NAME");
                                 adc0MappingConfig.channel2_name = xmlAdc0Channel2Name.InnerXml;
 
-                                XmlNode xmlAdc0Channel2Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_2/TYPE");
+                                XmlNode xmlAdc0Channel2Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_2/TYPE");
                                 adc0MappingConfig.channel2_type = xmlAdc0Channel2Type.InnerXml;
 
                                 // ADC0_CHANNEL 3
-                                XmlNode xmlAdc0Channel3Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_3/NAME");
+                                XmlNode xmlAdc0Channel3Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_3/NAME");
                                 adc0MappingConfig.channel3_name = xmlAdc0Channel3Name.InnerXml;
 
-                                XmlNode xmlAdc0Channel3Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_3/TYPE");
+                                XmlNode xmlAdc0Channel3Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_3/TYPE");
                                 adc0MappingConfig.channel3_type = xmlAdc0Channel3Type.InnerXml;
 
                                 // ADC0_CHANNEL 4
-                                XmlNode xmlAdc0Channel4Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_4/NAME");
+                                XmlNode xmlAdc0Channel4Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_4/NAME");
                                 adc0MappingConfig.channel4_name = xmlAdc0Channel4Name.InnerXml;
 
-                                XmlNode xmlAdc0Channel4Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_4/TYPE");
+                                XmlNode xmlAdc0Channel4Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_4/TYPE");
                                 adc0MappingConfig.channel4_type = xmlAdc0Channel4Type.InnerXml;
 
                                 // ADC0_CHANNEL 5
-                                XmlNode xmlAdc0Channel5Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_5/NAME");
+                                XmlNode xmlAdc0Channel5Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_5/NAME");
                                 adc0MappingConfig.channel5_name = xmlAdc0Channel5Name.InnerXml;
 
-                                XmlNode xmlAdc0Channel5Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_5/TYPE");
+                                XmlNode xmlAdc0Channel5Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_5/TYPE");
                                 adc0MappingConfig.channel5_type = xmlAdc0Channel5Type.InnerXml;
 
                                 // ADC0_CHANNEL 6
-                                XmlNode xmlAdc0Channel6Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_6/NAME");
+                                XmlNode xmlAdc0Channel6Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_6/NAME");
                                 adc0MappingConfig.channel6_name = xmlAdc0Channel6Name.InnerXml;
 
-                                XmlNode xmlAdc0Channel6Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_6/TYPE");
+                                XmlNode xmlAdc0Channel6Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_6/TYPE");
                                 adc0MappingConfig.channel6_type = xmlAdc0Channel6Type.InnerXml;
 
                                 // ADC0_CHANNEL 7
-                                XmlNode xmlAdc0Channel7Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_7/NAME");
+                                XmlNode xmlAdc0Channel7Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_7/NAME");
                                 adc0MappingConfig.channel7_name = xmlAdc0Channel7Name.InnerXml;
 
-                                XmlNode xmlAdc0Channel7Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_7/TYPE");
+                                XmlNode xmlAdc0Channel7Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_7/TYPE");
                                 adc0MappingConfig.channel7_type = xmlAdc0Channel7Type.InnerXml;
 
 
@@ -817,34 +817,34 @@ namespace ixraLix {
 
 
                             // ADC1_OPTION 
-                                XmlNode xmlAdc1Option = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/OPTION");
+                                XmlNode xmlAdc1Option = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/OPTION");
                                 adc1MappingConfig.option = xmlAdc1Option.InnerXml;
                             // ADC1_CHANNEL 0
-                                XmlNode xmlAdc1Channel0Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_0/NAME");
+                                XmlNode xmlAdc1Channel0Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_0/NAME");
                                 adc1MappingConfig.channel0_name = xmlAdc1Channel0Name.InnerXml;
 
-                                XmlNode xmlAdc1Channel0Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_0/TYPE");
+                                XmlNode xmlAdc1Channel0Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_0/TYPE");
                                 adc1MappingConfig.channel0_type = xmlAdc1Channel0Type.InnerXml;
 
                                 // ADC1_CHANNEL 1
-                                XmlNode xmlAdc1Channel1Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_1/NAME");
+                                XmlNode xmlAdc1Channel1Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_1/NAME");
                                 adc1MappingConfig.channel1_name = xmlAdc1Channel1Name.InnerXml;
 
-                                XmlNode xmlAdc1Channel1Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_1/TYPE");
+                                XmlNode xmlAdc1Channel1Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_1/TYPE");
                                 adc1MappingConfig.channel1_type = xmlAdc1Channel1Type.InnerXml;
 
                                 // ADC1_CHANNEL 2
-                                XmlNode xmlAdc1Channel2Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_2/NAME");
+                                XmlNode xmlAdc1Channel2Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_2/NAME");
                                 adc1MappingConfig.channel2_name = xmlAdc1Channel2Name.InnerXml;
 
-                                XmlNode xmlAdc1Channel2Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_2/TYPE");
+                                XmlNode xmlAdc1Channel2Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_2/TYPE");
                                 adc1MappingConfig.channel2_type = xmlAdc1Channel2Type.InnerXml;
 
                                 // ADC1_CHANNEL 3
-                                XmlNode xmlAdc1Channel3Name = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_3/NAME");
+                                XmlNode xmlAdc1Channel3Name = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_3/NAME");
                                 adc1MappingConfig.channel3_name = xmlAdc1Channel3Name.InnerXml;
 
-                                XmlNode xmlAdc1Channel3Type = cl_xmlFunctions.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_3/TYPE");
+                                XmlNode xmlAdc1Channel3Type = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/ADC_1_DATA/MAPPING/CHANNEL_3/TYPE");
                                 adc1MappingConfig.channel3_type = xmlAdc1Channel3Type.InnerXml;
 
                             // Check if the Node already exists in the List with this GUID
