@@ -19,7 +19,7 @@ namespace ixraLix {
                 
                 cl_genFunctions cl_genFunctions = new cl_genFunctions();
 
-                String doSomeTests = string.Empty;
+                String _xmlPath = string.Empty;
 
                 List<string> configList = cl_genFunctions.conf_buildNodeConfigList();
                 if (configList != null) { 
@@ -91,9 +91,9 @@ namespace ixraLix {
                             if (_REMOTE_SWITCH_DATA_OPTION != null) { _remoteSwitchingConfig.option = _REMOTE_SWITCH_DATA_OPTION.InnerXml; } else { _remoteSwitchingConfig.option = string.Empty; }
 
                                 List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass> _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_0";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_0";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -103,9 +103,9 @@ namespace ixraLix {
                                 _remoteSwitchingConfig._switch_0_maps = _remoteSwitching_MAP;
 
                                 _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_1";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_1";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -115,9 +115,9 @@ namespace ixraLix {
                                 _remoteSwitchingConfig._switch_1_maps = _remoteSwitching_MAP;
 
                                 _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_2";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_2";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -127,9 +127,9 @@ namespace ixraLix {
                                 _remoteSwitchingConfig._switch_2_maps = _remoteSwitching_MAP;
 
                                 _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_3";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_3";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -139,9 +139,9 @@ namespace ixraLix {
                                 _remoteSwitchingConfig._switch_3_maps = _remoteSwitching_MAP;
 
                                 _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_4";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_4";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -151,9 +151,9 @@ namespace ixraLix {
                                 _remoteSwitchingConfig._switch_4_maps = _remoteSwitching_MAP;
 
                                 _remoteSwitching_MAP = new List<cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_5";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/REMOTE_SWITCH_DATA/MAPPING/SWITCH_5";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _remoteSwitching_MAP.Add(new cl_dataStructures._nodeConfig_RemoteSwitchingConfigMappingClass() {
                                                 map_option = item.Name, 
                                                 map_value = item.InnerXml
@@ -170,9 +170,9 @@ namespace ixraLix {
                             if (_RELAY_DATA_OPTION != null) { _relayConfig.option = _RELAY_DATA_OPTION.InnerXml; } else { _relayConfig.option = string.Empty; }
 
                                 List<cl_dataStructures._nodeConfig_RelayConfigMappingClass> _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_0";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_0";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -182,9 +182,9 @@ namespace ixraLix {
                                 _relayConfig._channel_0_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_1";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_1";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -194,9 +194,9 @@ namespace ixraLix {
                                 _relayConfig._channel_1_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_2";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_2";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -206,9 +206,9 @@ namespace ixraLix {
                                 _relayConfig._channel_2_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_3";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_3";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -218,9 +218,9 @@ namespace ixraLix {
                                 _relayConfig._channel_3_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_4";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_4";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -230,9 +230,9 @@ namespace ixraLix {
                                 _relayConfig._channel_4_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_5";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_5";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -242,9 +242,9 @@ namespace ixraLix {
                                 _relayConfig._channel_5_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_6";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_6";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -254,9 +254,9 @@ namespace ixraLix {
                                 _relayConfig._channel_6_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_7";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_7";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -266,9 +266,9 @@ namespace ixraLix {
                                 _relayConfig._channel_7_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_8";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_8";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -278,9 +278,9 @@ namespace ixraLix {
                                 _relayConfig._channel_8_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_9";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_9";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -290,9 +290,9 @@ namespace ixraLix {
                                 _relayConfig._channel_9_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_10";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_10";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -302,9 +302,9 @@ namespace ixraLix {
                                 _relayConfig._channel_10_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_11";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_11";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -314,9 +314,9 @@ namespace ixraLix {
                                 _relayConfig._channel_11_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_12";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_12";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -326,9 +326,9 @@ namespace ixraLix {
                                 _relayConfig._channel_12_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_13";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_13";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -338,9 +338,9 @@ namespace ixraLix {
                                 _relayConfig._channel_13_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_14";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_14";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -350,9 +350,9 @@ namespace ixraLix {
                                 _relayConfig._channel_14_maps = _relay_MAP;
 
                                 _relay_MAP = new List<cl_dataStructures._nodeConfig_RelayConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_15";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) { 
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/MAPPING/CHANNEL_15";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) { 
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _relay_MAP.Add(new cl_dataStructures._nodeConfig_RelayConfigMappingClass() {
                                             map_option = item.Name, 
                                             map_value = item.InnerXml
@@ -361,9 +361,9 @@ namespace ixraLix {
                                     }
                                 _relayConfig._channel_15_maps = _relay_MAP;
 
-                                    doSomeTests = "SABRE_RESPONSE/RELAY_DATA/GROUPING/GROUP";
-                                    if (_xmlDoc.SelectNodes(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectNodes(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/RELAY_DATA/GROUPING/GROUP";
+                                    if (_xmlDoc.SelectNodes(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectNodes(_xmlPath)) {
                                             cl_dataStructures._nodeConfig_RelayGroupsConfigClass itemClass = new cl_dataStructures._nodeConfig_RelayGroupsConfigClass();
                                             foreach (XmlElement childNode in item) {
                                                 switch (childNode.Name) {
@@ -407,9 +407,9 @@ namespace ixraLix {
                             if (_ADC_0_DATA_OPTION != null) { _adc0Config.option = _ADC_0_DATA_OPTION.InnerXml; } else { _adc0Config.option = string.Empty; }
 
                                 List<cl_dataStructures._nodeConfig_Adc0ConfigMappingClass> _adc0_MAP = new List<cl_dataStructures._nodeConfig_Adc0ConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_0";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_0";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _adc0_MAP.Add(new cl_dataStructures._nodeConfig_Adc0ConfigMappingClass() {
                                             map_option = item.Name,
                                             map_value = item.InnerXml
@@ -419,9 +419,9 @@ namespace ixraLix {
                                 _adc0Config.channel_0_maps = _adc0_MAP;
 
                                  _adc0_MAP = new List<cl_dataStructures._nodeConfig_Adc0ConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_1";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_1";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _adc0_MAP.Add(new cl_dataStructures._nodeConfig_Adc0ConfigMappingClass() {
                                             map_option = item.Name,
                                             map_value = item.InnerXml
@@ -431,9 +431,9 @@ namespace ixraLix {
                                 _adc0Config.channel_1_maps = _adc0_MAP;
 
                                 _adc0_MAP = new List<cl_dataStructures._nodeConfig_Adc0ConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_2";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_2";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _adc0_MAP.Add(new cl_dataStructures._nodeConfig_Adc0ConfigMappingClass() {
                                             map_option = item.Name,
                                             map_value = item.InnerXml
@@ -443,9 +443,9 @@ namespace ixraLix {
                                 _adc0Config.channel_2_maps = _adc0_MAP;
 
                                 _adc0_MAP = new List<cl_dataStructures._nodeConfig_Adc0ConfigMappingClass>();
-                                    doSomeTests = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_3";
-                                    if (_xmlDoc.SelectSingleNode(doSomeTests) != null) {
-                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(doSomeTests)) {
+                                    _xmlPath = "SABRE_RESPONSE/ADC_0_DATA/MAPPING/CHANNEL_3";
+                                    if (_xmlDoc.SelectSingleNode(_xmlPath) != null) {
+                                        foreach (XmlNode item in _xmlDoc.SelectSingleNode(_xmlPath)) {
                                             _adc0_MAP.Add(new cl_dataStructures._nodeConfig_Adc0ConfigMappingClass() {
                                             map_option = item.Name,
                                             map_value = item.InnerXml
@@ -550,10 +550,10 @@ namespace ixraLix {
                             XmlNode _SENSOR_NODE_DATA_IRTX_NAME = _xmlDoc.SelectSingleNode("SABRE_RESPONSE/SENSOR_NODE_DATA/IRTX/NAME");
                             if (_SENSOR_NODE_DATA_IRTX_NAME != null) { _irtxConfig.name = _SENSOR_NODE_DATA_IRTX_NAME.InnerXml; } else { _irtxConfig.name = string.Empty; }
 
-                            doSomeTests = "SABRE_RESPONSE/SENSOR_NODE_DATA/IRTX/DEVICE";
-                            if (_xmlDoc.SelectNodes(doSomeTests) != null) {
+                            _xmlPath = "SABRE_RESPONSE/SENSOR_NODE_DATA/IRTX/DEVICE";
+                            if (_xmlDoc.SelectNodes(_xmlPath) != null) {
                                 List<cl_dataStructures._nodeConfig_IRTXDevicesConfigClass> _irtxDevicesConfig = new List<cl_dataStructures._nodeConfig_IRTXDevicesConfigClass>();
-                                    foreach (XmlNode item in _xmlDoc.SelectNodes(doSomeTests)) {
+                                    foreach (XmlNode item in _xmlDoc.SelectNodes(_xmlPath)) {
                                         cl_dataStructures._nodeConfig_IRTXDevicesConfigClass listItem = new cl_dataStructures._nodeConfig_IRTXDevicesConfigClass();
                                         foreach (XmlElement childNodes in item) {
                                             switch (childNodes.Name) {
@@ -586,9 +586,9 @@ namespace ixraLix {
 
                             // SABRE_RESPONSE - ALARMS
                             List<cl_dataStructures._nodeConfig_AlarmsConfigClass> _alarmsConfig = new List<cl_dataStructures._nodeConfig_AlarmsConfigClass>();
-                            doSomeTests = "SABRE_RESPONSE/ALARMS/ALARM";
-                            if (_xmlDoc.SelectNodes(doSomeTests) != null) {
-                                foreach (XmlNode item in _xmlDoc.SelectNodes(doSomeTests)) {
+                            _xmlPath = "SABRE_RESPONSE/ALARMS/ALARM";
+                            if (_xmlDoc.SelectNodes(_xmlPath) != null) {
+                                foreach (XmlNode item in _xmlDoc.SelectNodes(_xmlPath)) {
                                     cl_dataStructures._nodeConfig_AlarmsConfigClass itemClass = new cl_dataStructures._nodeConfig_AlarmsConfigClass();
                                     List<cl_dataStructures._nodeConfig_AlarmActionConfigClass> _alarmsActionConfig = new List<cl_dataStructures._nodeConfig_AlarmActionConfigClass>();
                                     foreach (XmlElement childNode in item) {
