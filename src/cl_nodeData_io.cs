@@ -34,7 +34,7 @@ namespace ixraLix
         /// </summary>
         public string nodeData_ListToFile()
         {
-            var linq_lamdas = new cl_genFunctions();
+            var _genFunctions = new cl_genFunctions();
             try
             {
                 // Enumerates the shared list directly, so adding or removing nodes in it while
@@ -46,7 +46,7 @@ namespace ixraLix
                     // from the GUID, and the loader rejects any file without one.
                     if(node.node_guid != null && node.node_guid.Length > 0)
                     {
-                        string filename = linq_lamdas.conf_buildNodeFilename(node.node_guid, "DATA");
+                        string filename = _genFunctions.conf_buildNodeFilename(node.node_guid, "DATA");
 
                         // The old file has to go first because the StreamWriter below opens in
                         // append mode. Without this delete, each save would add a second XML
@@ -224,10 +224,10 @@ namespace ixraLix
         {
             cl_dataStructures._returnResponse response = new cl_dataStructures._returnResponse();
 
-            cl_genFunctions linq_lamdas = new cl_genFunctions();
+            cl_genFunctions _genFunctions = new cl_genFunctions();
             try
             {
-                List<string> filenamesToClear = linq_lamdas.conf_buildNodeDataList();
+                List<string> filenamesToClear = _genFunctions.conf_buildNodeDataList();
 
                 if (filenamesToClear != null && filenamesToClear.Count > 0)
                 {
@@ -262,10 +262,10 @@ namespace ixraLix
         {
             cl_dataStructures._returnResponse response = new cl_dataStructures._returnResponse();
 
-            cl_genFunctions linq_lamdas = new cl_genFunctions();
+            cl_genFunctions _genFunctions = new cl_genFunctions();
             try
             {
-                List<string> filenamesToClear = linq_lamdas.conf_buildNodeConfigList();
+                List<string> filenamesToClear = _genFunctions.conf_buildNodeConfigList();
 
                 if (filenamesToClear != null && filenamesToClear.Count > 0)
                 {
@@ -298,13 +298,13 @@ namespace ixraLix
         {
             cl_dataStructures._returnResponse response = new cl_dataStructures._returnResponse();
 
-            var linq_lamdas = new cl_genFunctions();
+            var _genFunctions = new cl_genFunctions();
 
             try
             {
                 // A null or empty list skips the loop entirely, so the node list is left
                 // unchanged.
-                List<string> filenamesToLoad = linq_lamdas.conf_buildNodeDataList();
+                List<string> filenamesToLoad = _genFunctions.conf_buildNodeDataList();
 
                 if (filenamesToLoad != null && filenamesToLoad.Count > 0)
                 {
