@@ -359,20 +359,20 @@ namespace ixraLix
 
                 // The paths start from the document node, so they match only when the root element
                 // carries exactly the name written on save.
-                XmlNode platform = _xmlDoc.SelectSingleNode("SABRE_REGISTRATION/REGISTRATION_DATA/REMOTE_ACCESS_KEY");
-                if (platform != null)
+                XmlNode _keyNode = _xmlDoc.SelectSingleNode("SABRE_REGISTRATION/REGISTRATION_DATA/REMOTE_ACCESS_KEY");
+                if (_keyNode != null)
                 {
-                    ret_val.registrationKey = platform.InnerXml;
+                    ret_val.registrationKey = _keyNode.InnerXml;
                 }
                 else
                 {
                     throw new Exception("Invaild Remote Access Key");
                 }
 
-                XmlNode releaseDate = _xmlDoc.SelectSingleNode("SABRE_REGISTRATION/REGISTRATION_DATA/SSID");
-                if (releaseDate != null)
+                XmlNode _ssidNode = _xmlDoc.SelectSingleNode("SABRE_REGISTRATION/REGISTRATION_DATA/SSID");
+                if (_ssidNode != null)
                 {
-                    ret_val.ssid = releaseDate.InnerText;
+                    ret_val.ssid = _ssidNode.InnerText;
                 }
                 else
                 {
