@@ -1025,12 +1025,12 @@ namespace ixraLix
             _nodeData.node_temperatureData = _tempData;
 
             // Update or load node data
-            cl_dataStructures._nodesDataClass _existingDataIndex = nodesData.Find(delegate (cl_dataStructures._nodesDataClass e)
+            cl_dataStructures._nodesDataClass _existingNodeData = nodesData.Find(delegate (cl_dataStructures._nodesDataClass e)
             {
                return e.node_guid == _nodeData.node_guid;
             });
 
-            if (_existingDataIndex == null)
+            if (_existingNodeData == null)
             {
                // No prior instance of node, so add
                nodesData.Add(_nodeData);
@@ -1621,12 +1621,12 @@ namespace ixraLix
                      }
 
                      // Update or load node data
-                     cl_dataStructures._nodesDataClass _existingDataIndex = nodesData.Find(delegate (cl_dataStructures._nodesDataClass e)
+                     cl_dataStructures._nodesDataClass _existingNodeData = nodesData.Find(delegate (cl_dataStructures._nodesDataClass e)
                      {
                         return e.node_guid == _nodeData.node_guid;
                      });
 
-                     if (_existingDataIndex == null)
+                     if (_existingNodeData == null)
                      {
                         // No prior instance of node, so add
                         nodesData.Add(_nodeData);
