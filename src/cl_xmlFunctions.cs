@@ -132,12 +132,12 @@ namespace ixraLix
 
                // Parse content   
                XmlNode _nodeData = doc.SelectSingleNode("SABRE_RESPONSE/HEADER/DATETIME");
-               string _berValue = _nodeData.InnerXml;
+               string _lastUpdated = _nodeData.InnerXml;
 
                // Send response back
                _returnVal.result = "OK";
                _returnVal.message = "";
-               _returnVal.xml = _berValue;
+               _returnVal.xml = _lastUpdated;
 
             }
             else
