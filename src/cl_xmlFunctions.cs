@@ -1326,7 +1326,7 @@ namespace ixraLix
 
                // SABRE_NODE_DATA
                cl_dataStructures._nodesDataClass _nodeData = new cl_dataStructures._nodesDataClass();
-               cl_dataStructures._nodeTemperatureClass _temperatureDate = new cl_dataStructures._nodeTemperatureClass();
+               cl_dataStructures._nodeTemperatureClass _temperatureData = new cl_dataStructures._nodeTemperatureClass();
                cl_dataStructures._nodeGPSClass _gpsData = new cl_dataStructures._nodeGPSClass();
                cl_dataStructures._nodePowerDataClass _powerData = new cl_dataStructures._nodePowerDataClass();
                cl_dataStructures._nodeADC_0Class _adc0Data = new cl_dataStructures._nodeADC_0Class();
@@ -1458,12 +1458,12 @@ namespace ixraLix
 
                               // TEMP_C
                               case "TEMP_C":
-                                 _temperatureDate.temp_c = node.InnerXml;
+                                 _temperatureData.temp_c = node.InnerXml;
                                  break;
 
                               // TEMP_F
                               case "TEMP_F":
-                                 _temperatureDate.temp_f = node.InnerXml;
+                                 _temperatureData.temp_f = node.InnerXml;
                                  break;
 
                               // GPS DATA
@@ -1606,7 +1606,7 @@ namespace ixraLix
                      }
 
                      // refresh global memory
-                     _nodeData.node_temperatureData = _temperatureDate;
+                     _nodeData.node_temperatureData = _temperatureData;
                      _nodeData.node_gpsdata = _gpsData;
                      _nodeData.node_powerData = _powerData;
                      _nodeData.node_adc0Data = _adc0Data;
