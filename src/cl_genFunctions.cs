@@ -412,8 +412,6 @@ namespace ixraLix
             cl_commands_tcp _tcpCommandLibrary = new cl_commands_tcp();
             string _deviceType = string.Empty;
 
-            string _ur_nodeGuid = string.Empty;
-
             // The device type string is worked out once and sent to every node in the loop below.
             if (act_dashboard.isTablet)
             {
@@ -496,8 +494,6 @@ namespace ixraLix
                             // even if the UI thread runs it after the loop has moved on.
                             foreach (cl_dataStructures._nodesDataClass _nodeData in act_dashboard.nodesData)
                             {
-                                _ur_nodeGuid = _nodeData.node_guid;
-
                                 if ( _nodeData.node_networkAddress != null )
                                 {
                                     if ( _nodeData.node_networkAddress.Length > 0 )
