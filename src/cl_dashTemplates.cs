@@ -131,9 +131,6 @@ namespace ixraLix
             cl_dataStructures._returnResponse _return;
             _return = new cl_dataStructures._returnResponse();
 
-            // Create Com Class
-            cl_xmlFunctions _xmlFunctions = new cl_xmlFunctions();
-
             try
             {
                 // Home Directory - App Storage
@@ -200,9 +197,6 @@ namespace ixraLix
         {
             cl_dataStructures._returnResponse _return;
             _return = new cl_dataStructures._returnResponse();
-
-            // Create Com Class
-            cl_xmlFunctions _xmlFunctions = new cl_xmlFunctions();
 
             try
             {

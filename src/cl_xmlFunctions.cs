@@ -393,9 +393,6 @@ namespace ixraLix
          try
          {
 
-            // establish library
-            cl_genFunctions _libraryGeneral = new cl_genFunctions();
-
             // parse xml
             XmlDocument _xmlDocument = new XmlDocument();
             _xmlDocument.LoadXml(_xmlStream);
@@ -1075,9 +1072,6 @@ namespace ixraLix
          {
 
 
-            // establish library
-            cl_genFunctions _libraryGeneral = new cl_genFunctions();
-
 
             // parse xml
             XmlDocument _xmlDocument = new XmlDocument();
@@ -1121,9 +1115,6 @@ namespace ixraLix
          {
 
 
-            // establish library
-            cl_genFunctions _libraryGeneral = new cl_genFunctions();
-
 
             // parse xml
             XmlDocument _xmlDocument = new XmlDocument();
@@ -1166,9 +1157,6 @@ namespace ixraLix
          try
          {
 
-            // establish library
-            cl_genFunctions _libraryGeneral = new cl_genFunctions();
-                        
             // parse xml
             XmlDocument _xmlDocument = new XmlDocument();
             _xmlDocument.LoadXml(_xmlStream);
