@@ -316,9 +316,9 @@ namespace ixraLix
             {
                 // Confirm Current Node exists in Node Config
                 cl_dataStructures._nodesConfigClass _thisNode = act_dashboard.nodesConfig.Find(
-                delegate (cl_dataStructures._nodesConfigClass bk)
+                delegate (cl_dataStructures._nodesConfigClass _nodeConfig)
                 {
-                    return bk.node_guid == _selectedNodeGuid;
+                    return _nodeConfig.node_guid == _selectedNodeGuid;
                 }
                 );
 
@@ -488,9 +488,9 @@ namespace ixraLix
             List<cl_dataStructures._dashboardlayoutStructure> dashLayoutList = new List<cl_dataStructures._dashboardlayoutStructure>();
 
             cl_dataStructures._nodesConfigClass _thisNode = act_dashboard.nodesConfig.Find(
-                delegate (cl_dataStructures._nodesConfigClass bk)
+                delegate (cl_dataStructures._nodesConfigClass _nodeConfig)
                 {
-                    return bk.node_guid == _selectedNodeGuid;
+                    return _nodeConfig.node_guid == _selectedNodeGuid;
                 }
                 );
 
@@ -644,9 +644,9 @@ namespace ixraLix
             _config = new cl_dataStructures._componentCommandStructure();
 
             cl_dataStructures._nodesConfigClass _thisNode = act_dashboard.nodesConfig.Find(
-                delegate (cl_dataStructures._nodesConfigClass bk)
+                delegate (cl_dataStructures._nodesConfigClass _nodeConfig)
                 {
-                    return bk.node_guid == _nodeGuid;
+                    return _nodeConfig.node_guid == _nodeGuid;
                 }
                 );
 
