@@ -832,10 +832,10 @@ namespace ixraLix
                             _nodeGPSData.g_SATS = string.Empty;
                         }
 
-                        System.Xml.XmlNode LC_GPS_dod = xml_doc.SelectSingleNode("SABRE_NODE_DATA/GPS_DATA/GPS_DOP");
-                        if (LC_GPS_dod != null)
+                        System.Xml.XmlNode LC_GPS_dop = xml_doc.SelectSingleNode("SABRE_NODE_DATA/GPS_DATA/GPS_DOP");
+                        if (LC_GPS_dop != null)
                         {
-                            _nodeGPSData.g_DOP = LC_GPS_dod.InnerXml;
+                            _nodeGPSData.g_DOP = LC_GPS_dop.InnerXml;
                         }
                         else
                         {
